@@ -1,0 +1,25 @@
+using System;
+
+namespace BelneDor
+{
+	/// <summary>
+	/// Summary description for ObmeniaArea.
+	/// </summary>
+	public class ObmeniaArea : NamedArrayList
+	{
+		private String m_writeMenu;
+
+		public ObmeniaArea()
+		{
+			m_writeMenu = "";
+		}
+
+		public string WriteMenu
+		{
+			// Null is kept as null; any other menu text is trimmed.
+			get { return m_writeMenu; } set { if( value != null) { m_writeMenu = value.Trim();  } else { m_writeMenu = null; } }
+		}
+
+	}
+
+}
