@@ -12,7 +12,7 @@ namespace FMCreateProcess4PROFIBUS
 			var me_path = me.Location;
 			// The replace assumes this exe sits in a folder named Bootstrap; elsewhere the path is
 			// unchanged and this program starts itself.
-			me_path = me_path.Replace(@"Bootstrap\FMCreateProcess4PROFIBUS.exe",@"FMAddRegistryKey4PROFIBUS.exe");
+			me_path = me_path.Replace(System.IO.Path.Combine("Bootstrap", "FMCreateProcess4PROFIBUS.exe"),@"FMAddRegistryKey4PROFIBUS.exe");
 			ProcessStartInfo info = new ProcessStartInfo();
 			info.FileName = me_path;
 			info.CreateNoWindow = true;
