@@ -257,7 +257,7 @@ namespace BelneDor
                 //First update cached status of all parameters to invalid.
                 foreach( ParInfo parInfo in m_replyPacket)
                 {
-		            parInfo.Status &= ~TStatusType.PS_WRITE;
+		            parInfo.Status &= ~TStatusType.PS_TRANSIENT;
 			        parInfo.Status |= TStatusType.PS_WRITEERROR;
                     
                     UpdateParamEvent(this, new ReaderEventArgs(parInfo));
@@ -276,7 +276,7 @@ namespace BelneDor
                 //First update cached status of all parameters to invalid.
                 foreach( ParInfo parInfo in m_replyPacket)
                 {
-		            parInfo.Status &= ~TStatusType.PS_WRITE;
+		            parInfo.Status &= ~TStatusType.PS_TRANSIENT;
 			        parInfo.Status |= TStatusType.PS_WRITEERROR;
                     
                     UpdateParamEvent(this, new ReaderEventArgs(parInfo));
