@@ -234,13 +234,13 @@ namespace ModuleBaseActiveX
 				string		sText	= ((TextBox)pActXItem.ValResID).Text;
 				// ASCII values are compared and sent upper-case, so typed lower-case letters are
 				// never passed on as they are.
-				if (pInfo.Type == TValueType.ASCII)
+				if (pInfo.Type == TValueType.VALTYPE_STRING)
 				{
 					sText = sText.ToUpper();
 				}
 				// Only plain variables return the typed text; enumerated parameters return the
 				// stored value, so text edits to them are not picked up here.
-				if (pInfo.VariableType == TVariableType.variableIsVariable)
+				if (pInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
 					return sText;
 				}
@@ -315,18 +315,18 @@ namespace ModuleBaseActiveX
 			{
 				pActXItem.LabelResID.Text	= pInfo.Label;
 			}
-			if ((observeItem == (int)TAttributeType.attributeValue) && (pInfo.VariableType == TVariableType.variableIsVariable))
+			if ((observeItem == (int)TAttributeType.attributeValue) && (pInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT))
 			{
 				DisplayValueByIndex (nIndex, pInfo);
 			}
 
 			if (observeItem == (int)TAttributeType.attributeDisplayValue)
 			{
-				if (pInfo.VariableType == TVariableType.variableIsVariable)
+				if (pInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
 					DisplayValueByIndex (nIndex, pInfo);
 				}
-				else if (pInfo.VariableType == TVariableType.variableIsParameter)
+				else if (pInfo.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 				{
 					DisplayValEnumByIndex (nIndex, pInfo);
 				}
@@ -367,15 +367,12 @@ namespace ModuleBaseActiveX
 					//Deal with old format infomation
 					switch (pInfo.Type)
 					{
-						case TValueType.Float:
+						case TValueType.VALTYPE_SINGLE:
 							sVal = DTMDataConverter.Float2String ((float)pInfo.Value);
 							break;
-						case TValueType.ASCII:
-						case TValueType.PackedASCII:
+						case TValueType.VALTYPE_STRING:
+						case TValueType.VALTYPE_PACKEDASCII:
 							sVal = pInfo.Value.ToString ().Trim();
-							break;
-						case TValueType.BitEnumerated:
-							// BitEnumerated values have no fallback and show as an empty string.
 							break;
 						default:
 							sVal = pInfo.Value.ToString ();
@@ -396,7 +393,7 @@ namespace ModuleBaseActiveX
 				return;
 			}
 
-			if (pInfo.VariableType == TVariableType.variableIsVariable)
+			if (pInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 			{
 				return;
 			}
@@ -465,27 +462,27 @@ namespace ModuleBaseActiveX
 
 				// The branches are ordered by priority: when several status bits are set, only the
 				// first match sets the icon and text color.
-				if((iStatus & TStatusType.statusSpecified) != 0)	//statusUnspecified
+				if((iStatus & TStatusType.PS_UNINITIALIZED) != 0)	//statusUnspecified
 				{
 					pStatus.Image				= imgUndefined;			//image=undefined
 					pActXItem.ValResID.ForeColor	= System.Drawing.Color.Black;
 				}
-				else if((iStatus & TStatusType.statusInvalid) != 0)
+				else if((iStatus & TStatusType.PS_INVALID) != 0)
 				{
 					pStatus.Image				= imgInvalid;
 					pActXItem.ValResID.ForeColor	= System.Drawing.Color.Red;
 				}
-				else if((iStatus & TStatusType.statusModified) != 0)
+				else if((iStatus & TStatusType.PS_MODIFIED) != 0)
 				{
 					pStatus.Image				= imgEdit;				//image=model_modified
 					pActXItem.ValResID.ForeColor	= System.Drawing.Color.Blue;
 				}
-				else if((iStatus & TStatusType.statusToBeWritten) != 0)	//statusTransmissionInProgress (for the time being use this bit for "To be written")
+				else if((iStatus & TStatusType.PS_TRANSIENT) != 0)	//statusTransmissionInProgress (for the time being use this bit for "To be written")
 				{
 					pStatus.Image				= imgToBeWritten;		//image=model_tobewritten
 					pActXItem.ValResID.ForeColor	= System.Drawing.Color.Black;
 				}
-				else if((iStatus & TStatusType.statusCommError) != 0)
+				else if((iStatus & TStatusType.PS_WRITEERROR) != 0)
 				{
 					pStatus.Image				= imgError;
 					pActXItem.ValResID.ForeColor	= System.Drawing.Color.Black;
@@ -496,18 +493,18 @@ namespace ModuleBaseActiveX
 					// leave the previous icon in place.
 					switch(pInfo.State)
 					{
-						case TParamStateType.stateUndefined:
-						case TParamStateType.stateBad:
+						case TParamStateType.STTYPE_Undefined:
+						case TParamStateType.STTYPE_Red:
 							((PictureBox)pActXItem.StatusResID).Image		= imgUndefined;			//image=undefined
 							break;
-						case TParamStateType.stateGood:
-						case TParamStateType.stateUncertain:
+						case TParamStateType.STTYPE_Green:
+						case TParamStateType.STTYPE_Yellow:
 							((PictureBox)pActXItem.StatusResID).Image		= imgValid;				//image=model_valid
 							break;
-						case TParamStateType.stateAlternateOn:
+						case TParamStateType.STTYPE_Valid1:
 							((PictureBox)pActXItem.StatusResID).Image		= imgToggle1;
 							break;
-						case TParamStateType.stateAlternateOff:
+						case TParamStateType.STTYPE_Valid2:
 							((PictureBox)pActXItem.StatusResID).Image		= imgToggle2;
 							break;
 					}
@@ -566,15 +563,15 @@ namespace ModuleBaseActiveX
 
 				// Marks the entry as edited and sets or clears Invalid on every keystroke, so the
 				// icon follows the current text.
-				pInfo.Status		|= (TStatusType)TStatusType.statusModified;
+				pInfo.Status		|= (TStatusType)TStatusType.PS_MODIFIED;
 
 				if (!bValidNUI)
 				{
-					pInfo.Status	|= (TStatusType)TStatusType.statusInvalid;		//statusInvalid
+					pInfo.Status	|= (TStatusType)TStatusType.PS_INVALID;		//statusInvalid
 				}
 				else
 				{
-					pInfo.Status	&= ~((TStatusType)TStatusType.statusInvalid);	//statusInvalid
+					pInfo.Status	&= ~((TStatusType)TStatusType.PS_INVALID);	//statusInvalid
 				}
 
 				// Reset so that only the next user keystroke counts as a new edit.
@@ -631,11 +628,11 @@ namespace ModuleBaseActiveX
 				// picking the original entry again clears it.
 				if(pInfo.Value2Int64() != Convert.ToInt64(newval))
 				{
-					pInfo.Status	|= (TStatusType)TStatusType.statusModified;
+					pInfo.Status	|= (TStatusType)TStatusType.PS_MODIFIED;
 				}
 				else
 				{
-					pInfo.Status	&= ~((TStatusType)TStatusType.statusModified);
+					pInfo.Status	&= ~((TStatusType)TStatusType.PS_MODIFIED);
 				}
 
 				DisplayParameterStatusByIndex(nIndex, pInfo);
@@ -681,14 +678,14 @@ namespace ModuleBaseActiveX
 
 				// Leaving a control throws away an uncommitted edit: the flags are cleared and the
 				// stored value is shown again.
-				pParam.Status	&= ~((TStatusType)TStatusType.statusModified);
-				pParam.Status	&= ~((TStatusType)TStatusType.statusInvalid);
+				pParam.Status	&= ~((TStatusType)TStatusType.PS_MODIFIED);
+				pParam.Status	&= ~((TStatusType)TStatusType.PS_INVALID);
 
-				if (pParam.VariableType == TVariableType.variableIsVariable)
+				if (pParam.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
 					DisplayValueByIndex(nIndex, pParam);
 				}
-				else if (pParam.VariableType == TVariableType.variableIsParameter)
+				else if (pParam.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 				{
 					DisplayValEnumByIndex (nIndex, pParam);
 				}
@@ -728,15 +725,15 @@ namespace ModuleBaseActiveX
 				ParInfo			pParam		= m_DataSet.GetItemByID(pActXItem.NameID);
 				// Values marked invalid are never written; Enter does nothing until the input is
 				// corrected.
-				if((pParam.Status & TStatusType.statusInvalid) != 0)
+				if((pParam.Status & TStatusType.PS_INVALID) != 0)
 				{
 					return;
 				}
 
 				// A write happens only if the value was edited, or if the last attempt failed with
 				// a communication error; unchanged values are not sent again.
-				if(((pParam.Status & TStatusType.statusModified) != 0) || 
-					((pParam.Status & TStatusType.statusCommError) != 0))
+				if(((pParam.Status & TStatusType.PS_MODIFIED) != 0) || 
+					((pParam.Status & TStatusType.PS_WRITEERROR) != 0))
 				{
 					// The value is read back from the control, so what is written is what is shown
 					// on screen.

@@ -66,7 +66,7 @@ namespace ModuleBaseActiveX
 		public void InitGetUserLevel () 
 		{
 			ParInfo info;
-			info = new ParInfo ("__DDC__FDTUserLevel", TStatusType.statusUpdatedRead, TVariableType.variableIsParameter, TValueType.Integer);
+			info = new ParInfo ("__DDC__FDTUserLevel", TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_ENUMERATION, TValueType.VALTYPE_INT32);
 			objID = m_SDKManager.GetObjectID (enumSDKAccessType.enumSDKAccessRead, info.NameID);
 			// No object ID means no subscription; userLevel then stays 0 while m_UserRole keeps
 			// its initial role.

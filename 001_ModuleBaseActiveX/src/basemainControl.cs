@@ -343,7 +343,7 @@ namespace ModuleBaseActiveX
 			bUserLevelRead=false;
 			bTagRead=false;
 
-			BelneDor.ParInfo ParUserLevelControl = new BelneDor.ParInfo ( "__DDC__FDTUserLevel", BelneDor.TStatusType.ACTIVE, BelneDor.TVariableType.VAR, BelneDor.TValueType.INTEGER);
+			BelneDor.ParInfo ParUserLevelControl = new BelneDor.ParInfo ( "__DDC__FDTUserLevel", BelneDor.TStatusType.PS_READABLE, BelneDor.TVariableType.VARIABLETYPE_DEFAULT, BelneDor.TValueType.VALTYPE_INT32);
 		
 			objID = m_SDKManager.GetObjectID (SDKTYPELIBLib.enumSDKAccessType.satNAME, ParUserLevelControl.NameID);
 			// If the user level object is not found, neither observer is attached, so Initialize2

@@ -23,7 +23,7 @@ namespace ModuleBaseActiveX
 			{
 				_userLevel = value;
 				//Fire a change event
-				OnUserRoleChange (this, new AsyncStatusEventArgs ( TAsyncStatusEventArg.eventUserLevel ,this._userLevel));
+				OnUserRoleChange (this, new AsyncStatusEventArgs ( TAsyncStatusEventArg.EVNTARG_OTHERS ,this._userLevel));
 			}
 		}
 		/// <summary>

@@ -189,7 +189,7 @@ namespace ElteNex
 			// 
 			// lblNoError
 			// 
-			this.lblNoError.BorderStyle = System.Windows.Forms.Border3DStyle.RaisedOuter;
+			this.lblNoError.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.lblNoError.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.lblNoError.GradientColorTwo = System.Drawing.Color.LimeGreen;
 			this.lblNoError.Location = new System.Drawing.Point(96, 170);
