@@ -3,6 +3,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SDKTYPELIBLib;
 using SdkHost;
+using System.Collections.Generic;
 
 namespace Tests
 {
@@ -12,7 +13,7 @@ namespace Tests
 	/// </summary>
 	public class TestManager : SdkManager
 	{
-		public TestManager(string deviceText) : base(DeviceFile.Parse(deviceText), AppDomain.CurrentDomain.BaseDirectory + "data")
+		public TestManager(string deviceText) : base(DeviceFile.Parse(deviceText), System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"))
 		{
 			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 		}
@@ -32,6 +33,38 @@ namespace Tests
 			}
 			Application.DoEvents();
 			return done();
+		}
+	}
+}
+
+namespace Tests
+{
+	/// <summary>Starts a module the way the host stand-in does and closes it at the end.</summary>
+	public class HostedModule<T> : IDisposable where T : Control, ISDKModule, new()
+	{
+		public readonly TestManager Manager;
+		public readonly T Module;
+		public readonly HostForm Form;
+
+		public HostedModule(string deviceText)
+		{
+			Manager = new TestManager(deviceText);
+			Module = new T();
+			Form = new HostForm(Module, Manager);
+			Form.Show();
+			TestManager.Pump(() => SdkHost.SdkManager.Pending == 0);
+		}
+
+		public C Find<C>(string name) where C : Control
+		{
+			return (C)Module.Controls.Find(name, true)[0];
+		}
+
+		public void Dispose()
+		{
+			if (!Form.IsDisposed)
+				Form.Close();
+			Form.Dispose();
 		}
 	}
 }

@@ -57,7 +57,7 @@ namespace DTMAxfServicePA
 			{
 				// A single two-byte word parameter, reused as the payload for both the enter and
 				// the exit write.
-				pInfoData = new ParInfo("read_memory_data", TStatusType.stBasicInfo, TVariableType.vtReadOnly, TValueType.typeWORD);
+				pInfoData = new ParInfo("read_memory_data", TStatusType.PS_READWRITEABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
 				pInfoData.ByteLength = 2;
 			}
 
@@ -84,7 +84,7 @@ namespace DTMAxfServicePA
 				bool bFinish = false;
 				ArrayList dataArray = new ArrayList();
 				m_replyPacket = new ArrayList();
-				ParInfo pInfo1 = new ParInfo("dummy", TStatusType.stMemoryInfo, ":s", TValueType.typeSTRING);
+				ParInfo pInfo1 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_STRING);
 				int pointer = m_readPointer;
 				switch (pointer)
 				{
@@ -196,7 +196,7 @@ namespace DTMAxfServicePA
 				{
 					_state = s;
 					if (commStateChange != null) 
-						commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.eaCommServiceOn, this._state));
+						commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, this._state));
 
 					if (isExclusive)
 						WriteParamToDevice();
@@ -212,7 +212,7 @@ namespace DTMAxfServicePA
 				this._state = EnumServiceState.SVCSTATE_IDLE;
 				base.OnReadMemFinished(errorType);
 				if (commStateChange != null) 
-					commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.eaCommServiceOn, this._state));
+					commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, this._state));
 			}
 		}// EOC
 	}

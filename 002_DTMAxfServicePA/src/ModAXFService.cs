@@ -35,6 +35,7 @@ namespace DTMAxfServicePA
 			// The handler detaches itself once it has acted after a disconnect.
 			m_deviceReader.actionFinish += new OnActionFinish(ReadFinishHandler);
 			m_deviceReader.PopulateParamList(new BelneDor.ParList());
+			this.Resize += new System.EventHandler(this.OnMod_Resize);
 		}
 		
 		/// <summary> 

@@ -165,18 +165,18 @@ namespace DTMAxfServicePA
 						
 						// Read-only or non-writable parameters get a text box; writable ones that
 						// are not read-only get a drop-down list of their enum captions.
-						if (pInfo.VariableType == BelneDor.TVariableType.vtReadOnly ||
-							(pInfo.Status & BelneDor.TStatusType.stWritable) == 0 )
+						if (pInfo.VariableType == BelneDor.TVariableType.VARIABLETYPE_DEFAULT ||
+							(pInfo.Status & BelneDor.TStatusType.PS_WRITEABLE) == 0 )
 						{
 							tbuf = new ModuleControls.SCTextBox();
 							tbuf.Location = new System.Drawing.Point(horizonPos + CONST_NARROW_SEPERATOR, startTop);
 							tbuf.Name = "txt" + entry.ParNameID;
-							if (pInfo.VariableType != BelneDor.TVariableType.vtReadOnly)
+							if (pInfo.VariableType != BelneDor.TVariableType.VARIABLETYPE_DEFAULT)
 							{
 								tbuf.Size = new System.Drawing.Size( CONST_VALUE_WIDTH, CONST_CONTL_HEIGHT);
 							}
-							else if (pInfo.Type == BelneDor.TValueType.typeHexString ||
-								pInfo.Type == BelneDor.TValueType.typeSTRING)
+							else if (pInfo.Type == BelneDor.TValueType.VALTYPE_BYTEARRAY ||
+								pInfo.Type == BelneDor.TValueType.VALTYPE_STRING)
 							{
 								// String and hex-string values get a wider box and no unit label.
 								tbuf.Size = new System.Drawing.Size(126, CONST_CONTL_HEIGHT);
@@ -190,7 +190,7 @@ namespace DTMAxfServicePA
 								ubuf.Size = new System.Drawing.Size(CONST_UNIT_WIDTH, CONST_CONTL_HEIGHT);
 							}
 							
-							if ((pInfo.Status & BelneDor.TStatusType.stWritable) != 0)
+							if ((pInfo.Status & BelneDor.TStatusType.PS_WRITEABLE) != 0)
 							{
 								tbuf.ReadOnly = false;
 							}
@@ -443,7 +443,7 @@ namespace DTMAxfServicePA
 				for (int id = 0; id < header.Size; id++)
 				{
 					BelneDor.ParInfo pd = header.GetItemAtIndex(id);
-					if (pd.VariableType == BelneDor.TVariableType.vtManipulated)
+					if (pd.VariableType == BelneDor.TVariableType.VARIABLETYPE_ENUMERATION)
 						cpyString += String.Format("{0,-20:s}\t, {1,-13:s}\r\n", pd.Label, pd.PrintToString());
 					else
 						cpyString += String.Format("{0,-20:s}\t, {1,-13:s}\r\n", pd.Label, pd.Value.ToString());
@@ -458,7 +458,7 @@ namespace DTMAxfServicePA
 				BelneDor.ParInfo pd = m_DataSet.GetItemByID(e1.NameID) ;
 				if (pd != null)
 				{
-					if (pd.VariableType == BelneDor.TVariableType.vtUnknown)
+					if (pd.VariableType == BelneDor.TVariableType.VARIABLETYPE_BITENUMERATION)
 					{
 						// vtUnknown values are written as a bit field: the value in hex, then one
 						// True/False line for each enum entry, true when its bit is set.

@@ -119,8 +119,14 @@ namespace SdkHost
 				context = new WindowsFormsSynchronizationContext();
 				SynchronizationContext.SetSynchronizationContext(context);
 			}
-			context.Post(_ => action(), null);
+			Interlocked.Increment(ref pending);
+			context.Post(_ => { try { action(); } finally { Interlocked.Decrement(ref pending); } }, null);
 		}
+
+		private static int pending;
+
+		/// <summary>Completions posted and not yet run.</summary>
+		public static int Pending => pending;
 
 		private DeviceParameter Parameter(int id) => byID[id];
 
