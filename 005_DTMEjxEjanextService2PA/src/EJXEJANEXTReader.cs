@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SDKTYPELIBLib;
-using YOKPBSdkCmn;
 using BelneDor;
-using PBModuleControls;
 using System.Collections;
 using ServiceCommonUtils;
 
@@ -213,7 +211,7 @@ namespace DTMEjxEjanextService2PA
             pInfoLen.ByteLength = 1;
 
             pInfoData = new ParInfo("read_memory_data",
-                (TStatusType)TStatusType.STATUS_S1111,
+                (TStatusType)TStatusType.PS_READWRITEABLE,
                 (TVariableType)0,
                 (TValueType)5);
             pInfoData.ByteLength = 2;
@@ -362,8 +360,8 @@ namespace DTMEjxEjanextService2PA
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)TStatusType.STATUS_S0011,
-              ":s", (TValueType)TValueType.VALTYPE_ASCII);
+            ParInfo Temp = new ParInfo("dummy", (TStatusType)TStatusType.PS_NOTEXIST,
+              ":s", (TValueType)TValueType.VALTYPE_STRING);
 
             if (m_readPointer == 0)
             {
@@ -394,13 +392,13 @@ namespace DTMEjxEjanextService2PA
                     // step.
                     if (ParIDLookup[(m_readPointer + 1) / 2 - 1].RecSubIndex == 0)
                     {
-                        ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                                TVariableType.VARIABLE_VOLATILE, (TValueType)5);
+                        ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                                TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
                         p3.ByteLength = 2;
                         p3.EditValue = ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem1;
                         arg.Add(p3);
-                        ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                            TVariableType.VARIABLE_VOLATILE, (TValueType)5);
+                        ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                            TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
                         p4.ByteLength = 2;
                         p4.EditValue = ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2;
                         arg.Add(p4);
@@ -435,8 +433,8 @@ namespace DTMEjxEjanextService2PA
                     // 4 + 1 + 2 + 8 × 4 = 39 bytes.
                     for (int i = 0; i < 8; i++)
                     {
-                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                         TVariableType.VARIABLE_VOLATILE, (TValueType)TValueType.VALTYPE_HEXINT);
+                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                         TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_UINT32);
                         p0.ByteLength = 4;
                         p0.EditValue = 0;
                         arg.Add(p0);
@@ -608,8 +606,8 @@ namespace DTMEjxEjanextService2PA
                 else if (ParIDLookup[m_readPointer / 2 - 1].Pattern == 2)
                 {
                     ParInfo p1 = m_parList.GetItemByID(ParIDLookup[m_readPointer / 2 - 1].StrLabel);
-                    Temp = new ParInfo("dummy", (TStatusType)(TStatusType.STATUS_S0011),
-                        "", (TValueType)TValueType.VALTYPE_ASCII);
+                    Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
+                        "", (TValueType)TValueType.VALTYPE_STRING);
                     // Extra reply bytes after the data are read into this 28-byte placeholder so
                     // they do not spill into the parameters above.
                     Temp.ByteLength = 28;
@@ -653,8 +651,8 @@ namespace DTMEjxEjanextService2PA
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.STATUS_S0011),
-              ":s", (TValueType)TValueType.VALTYPE_ASCII);
+            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
+              ":s", (TValueType)TValueType.VALTYPE_STRING);
 
             switch (m_readPointer)
             {
@@ -682,8 +680,8 @@ namespace DTMEjxEjanextService2PA
 
                         for (int i = 0; i < 8; i++)
                         {
-                            ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                             TVariableType.VARIABLE_VOLATILE, (TValueType)TValueType.VALTYPE_HEXINT);
+                            ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                             TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_UINT32);
                             p0.ByteLength = 4;
                             p0.EditValue = 0;
                             arg.Add(p0);
@@ -703,8 +701,8 @@ namespace DTMEjxEjanextService2PA
                         // count so the reply is cut to what was asked for.
                         ParInfo p = m_parList.GetItemByID(ParIDLookup[35].StrLabel);
                         p.ByteLength = int.Parse(pInfoLen.EditValue.ToString());
-                        Temp = new ParInfo("dummy", (TStatusType)(TStatusType.STATUS_S0011),
-                            "", (TValueType)TValueType.VALTYPE_ASCII);
+                        Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
+                            "", (TValueType)TValueType.VALTYPE_STRING);
                         Temp.ByteLength = 28;
 
                         m_replyPacket.Add(pInfoAddr);
@@ -750,8 +748,8 @@ namespace DTMEjxEjanextService2PA
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.STATUS_S0011),
-              ":s", (TValueType)TValueType.VALTYPE_ASCII);
+            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
+              ":s", (TValueType)TValueType.VALTYPE_STRING);
 
             switch (m_readPointer)
             {
@@ -768,8 +766,8 @@ namespace DTMEjxEjanextService2PA
                     break;
 
                 case 1:
-                    ParInfo di = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                        TVariableType.VARIABLE_VOLATILE, (TValueType)TValueType.VALTYPE_BINARY);
+                    ParInfo di = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_BYTE);
                     di.ByteLength = 1;
                     di.EditValue = (byte)0x80;
                     arg.Add(di);
@@ -784,13 +782,13 @@ namespace DTMEjxEjanextService2PA
                     break;
 
                 case 2:
-                    ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                        TVariableType.VARIABLE_VOLATILE, (TValueType)5);
+                    ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
                     p3.ByteLength = 2;
                     p3.EditValue = ParIDLookup[34].SendItem1;      
                     arg.Add(p3);
-                    ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                        TVariableType.VARIABLE_VOLATILE, (TValueType)5);
+                    ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
                     p4.ByteLength = 2;
                     p4.EditValue = ParIDLookup[34].SendItem2;      
                     arg.Add(p4);
@@ -814,8 +812,8 @@ namespace DTMEjxEjanextService2PA
                     wData[31] = 1;
                     for (int i = 0; i < 100; i++)
                     {
-                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.STATUS_S1111),
-                            TVariableType.VARIABLE_VOLATILE, (TValueType)TValueType.VALTYPE_BINARY);
+                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
+                            TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_BYTE);
                         p0.ByteLength = 1;
                         p0.EditValue = wData[i];
                         arg.Add(p0);
@@ -1007,7 +1005,7 @@ namespace DTMEjxEjanextService2PA
             _state = s;
             if (commStateChange != null)
                 commStateChange(this,
-                    new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_EVENT_COMMAND_START, _state));
+                    new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
 
             ReadParamFromDevice();
         }
@@ -1021,7 +1019,7 @@ namespace DTMEjxEjanextService2PA
             base.OnReadMemFinished(errorType);
             if (commStateChange != null)
                 commStateChange(this,
-                    new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_EVENT_COMMAND_START, _state));
+                    new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
         }
 
 

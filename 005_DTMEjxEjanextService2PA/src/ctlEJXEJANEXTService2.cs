@@ -519,11 +519,11 @@ namespace DTMEjxEjanextService2PA
             for (int i = 0; i < 33; i++)    // default data
             {
                 this.labels[i].Text = m_deviceReader.labelsOrder[i].ToString(); //パラメータ要領
-                m_ActXItemList.Add(new ActXItemEntry(m_deviceReader.labelsOrder[i].ToString(), this.textBoxes[i], null, null, null, TDlgModeType.Instrumental));
+                m_ActXItemList.Add(new ActXItemEntry(m_deviceReader.labelsOrder[i].ToString(), this.textBoxes[i], null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
                 this.textBoxes[i].ReadOnly = true;
             }
             //store data 
-            m_ActXItemList.Add(new ActXItemEntry(m_deviceReader.ParIDLookup[(int)UDT_PAR.UPDATE_STATUS_BYTE].StrLabel, this.textBoxes[35], null, null, null, TDlgModeType.Instrumental));
+            m_ActXItemList.Add(new ActXItemEntry(m_deviceReader.ParIDLookup[(int)UDT_PAR.UPDATE_STATUS_BYTE].StrLabel, this.textBoxes[35], null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
 
             this.labels[33].Text = "Address(Hex)";
             this.labels[34].Text = "Length(1-4)";
@@ -577,7 +577,7 @@ namespace DTMEjxEjanextService2PA
             if (nIndex < 0 || curActXItem.StatusResID == null) return;
             // READ_NG is checked before UPDATING, so a value that is both failing and updating
             // shows the red "!" mark.
-            if ((pInfo.Status & (byte)UPDATE_STATUS.READ_NG) > 0) 
+            if ((pInfo.Status & TStatusType.PS_INVALID) > 0) 
             {
                 curActXItem.StatusResID.Text = "!";
                 curActXItem.StatusResID.ForeColor = Color.Red;
@@ -585,7 +585,7 @@ namespace DTMEjxEjanextService2PA
                 
                 return;
             }
-            if ((pInfo.Status & (byte)UPDATE_STATUS.UPDATING) > 0)
+            if ((pInfo.Status & TStatusType.PS_MODIFIED) > 0)
             {
                 curActXItem.StatusResID.Text = "*";
                 curActXItem.StatusResID.ForeColor = Color.Blue;
@@ -603,7 +603,7 @@ namespace DTMEjxEjanextService2PA
             if (pInfo == null)  return;
             // Values whose write failed are dropped so the screen keeps the last good value
             // instead of a rejected one.
-            if ((pInfo.Status & (byte)UPDATE_STATUS.WRITE_NG) != 0) return;
+            if ((pInfo.Status & TStatusType.PS_WRITEERROR) != 0) return;
 
             // リストから対象のエントリを探す
             int nIndex = -1;
@@ -658,27 +658,27 @@ namespace DTMEjxEjanextService2PA
             else
             {
                 switch( pInfo.Type){
-                    case(TValueType.DATE_AND_TIME):
+                    case(TValueType.VALTYPE_DATEANDTIME):
                         {
                             DTMDataConverter.DateAndTimeDisplayValue((ulong)pInfo.Value, ref strValue);
                             break;
                         }
-                    case(TValueType.DATE):
+                    case(TValueType.VALTYPE_DATE):
                         {
                             DTMDataConverter.DateDisplayValue((uint)pInfo.Value, ref strValue);
                             break;
                         }
-                    case (TValueType.SHORT_CHAR):
+                    case (TValueType.VALTYPE_PACKEDASCII):
                         {
                             strValue = ((object)pInfo.Value).ToString().Trim();
                             break;
                         }
-                    case (TValueType.CHAR):
+                    case (TValueType.VALTYPE_STRING):
                         {
                             strValue = ((object)pInfo.Value).ToString().Trim();
                             break;
                         }
-                    case (TValueType.EJA_TYPE_FLOAT):
+                    case (TValueType.VALTYPE_SINGLE):
                         {
                             // A non-empty DisplayFormat is placed right after the index, so it
                             // must include its own leading colon or comma.
@@ -692,12 +692,12 @@ namespace DTMEjxEjanextService2PA
                             }
                             break;
                         }
-                    case (TValueType.FLOAT):
+                    case (TValueType.VALTYPE_DOUBLE):
                         {
                             strValue = ((object)pInfo.Value).ToString();
                             break;
                         }
-                    case (TValueType.BARO):
+                    case (TValueType.VALTYPE_UINT32):
                         {
                             float floatValue = DTMDataConverter.GetEJAServiceFloat((uint)pInfo.Value);
                             // BARO values arrive as raw 32-bit words and are converted to float
@@ -706,7 +706,7 @@ namespace DTMEjxEjanextService2PA
 
                             break;
                         }
-                    case (TValueType.INT):
+                    case (TValueType.VALTYPE_BYTE):
                         {
                             strValue = ((object)pInfo.Value).ToString();
                             break;
@@ -730,27 +730,27 @@ namespace DTMEjxEjanextService2PA
             string strValue = "";
             switch (pInfo.Type)
             {
-                case (TValueType.DATE_AND_TIME):
+                case (TValueType.VALTYPE_DATEANDTIME):
                     {
                         DTMDataConverter.DateAndTimeDisplayValue((ulong)pInfo.Value, ref strValue);
                         break;
                     }
-                case (TValueType.DATE):
+                case (TValueType.VALTYPE_DATE):
                     {
                         DTMDataConverter.DateDisplayValue((uint)pInfo.Value, ref strValue);
                         break;
                     }
-                case (TValueType.SHORT_CHAR):
+                case (TValueType.VALTYPE_PACKEDASCII):
                     {
                         strValue = ((object)pInfo.Value).ToString().Trim();
                         break;
                     }
-                case (TValueType.CHAR):
+                case (TValueType.VALTYPE_STRING):
                     {
                         strValue = ((object)pInfo.Value).ToString().Trim();
                         break;
                     }
-                case (TValueType.EJA_TYPE_FLOAT):
+                case (TValueType.VALTYPE_SINGLE):
                     {
                         if (pInfo.DisplayFormat != "")
                         {
@@ -762,18 +762,18 @@ namespace DTMEjxEjanextService2PA
                         }
                         break;
                     }
-                case (TValueType.FLOAT):
+                case (TValueType.VALTYPE_DOUBLE):
                     {
                         strValue = ((object)pInfo.Value).ToString();
                         break;
                     }
-                case (TValueType.BARO):
+                case (TValueType.VALTYPE_UINT32):
                     {
                         float floatValue = DTMDataConverter.GetEJAServiceFloat((uint)pInfo.Value);
                         strValue = String.Format("{0:" + pInfo.DisplayFormat + "}", floatValue);
                         break;
                     }
-                case (TValueType.INT):
+                case (TValueType.VALTYPE_BYTE):
                     {
                         strValue = ((object)pInfo.Value).ToString();
                         break;
@@ -793,7 +793,7 @@ namespace DTMEjxEjanextService2PA
         /// <param name="e">AsyncStatusEventArgs</param>
         private void btnEnable_Disable(object sender, AsyncStatusEventArgs e)
         {
-            if (e.AsyncStatusType == TAsyncStatusEventArg.KEEP_ALIVE)
+            if (e.AsyncStatusType == TAsyncStatusEventArg.EVNTARG_OTHERS)
             {
                 // A keep-alive value of 0 means communication is idle, which enables every button;
                 // any other value disables them all so no new command is sent while busy.
@@ -846,7 +846,7 @@ namespace DTMEjxEjanextService2PA
             {
                 parInfo = hOBJ.GetItemAtIndex(i);
                 // ENUMERATEデータはテキスト文字列として出力
-                if (parInfo.VariableType == TVariableType.CONSTANT)
+                if (parInfo.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
                 {
                     strValue += string.Format("{0,-20:s}\t, {1,-13:s}\r\n", parInfo.Label, parInfo.PrintToString());
                 }
@@ -867,7 +867,7 @@ namespace DTMEjxEjanextService2PA
                 if (parInfo != null)
                 {
                     //DATAの場合はBit単位表示
-                    if( parInfo.VariableType == TVariableType.DATA){
+                    if( parInfo.VariableType == TVariableType.VARIABLETYPE_BITENUMERATION){
                         uint data1;
                         ushort data2;
                         EnumRange range;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Runtime.InteropServices;
 
 using Microsoft.Win32;
-using YOKPBSdkCmn;
 using SDKTYPELIBLib;
 using BelneDor;
 
@@ -63,6 +62,9 @@ namespace DTMEjxEjanextService2PA
 
 			// Runs last because the control needs the parameter list already filled by the reader.
 			ctlEJXEJANEXTService2.Initialize(m_parList, this, m_deviceReader);
+
+			this.Resize += new System.EventHandler(this.OnMod_Resize);
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.OnMod_Paint);
 		}
 
 		#region VS included code
@@ -217,6 +219,28 @@ namespace DTMEjxEjanextService2PA
 
 			// The normal flow starts only from the ValidateUser callback.
 			ValidateUser(new ValidateUserCompleteDelegate(InitNormalFlow), null);
+		}
+
+		/// <summary>
+		/// Called back by ValidateUser: a refused user keeps the page hidden; a validated one joins
+		/// the reader to the device, reads the header and sees the page.
+		/// </summary>
+		public void InitNormalFlow(bool bValidated)
+		{
+			if (!bValidated)
+			{
+				ctlEJXEJANEXTService2.Visible = false;
+				return;
+			}
+
+			m_SDKAsyncStatus = new AsyncStatus();
+			m_comModule = new ExclvPBCmm(m_SDKAsyncStatus);
+			m_comModule.setCommServer(m_SDKManager);
+			m_deviceReader.Initialize(this, m_comModule);
+			m_SDKAsyncStatus.asyncResult += new AsyncResultHandler(m_deviceReader.SDKAsyncStatus_asyncResult);
+
+			m_header.StartReading(m_SDKManager);
+			ctlEJXEJANEXTService2.Visible = true;
 		}
 		#endregion
 
