@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 
+using SDKTYPELIBLib;
 using BelneDor;
+using DTMEjxEjanextService2PA;
 
 namespace DTMEjaServicePA
 {
@@ -35,34 +37,34 @@ namespace DTMEjaServicePA
             ParInfo pInfo;
             // Every diagnostic parameter shares this status: read at start, readable and
             // compulsory.
-            TStatusType st_Req = TStatusType.VST_INITIAL | TStatusType.VST_READABLE | TStatusType.VST_COMPULSORY;
+            TStatusType st_Req = TStatusType.PS_UNINITIALIZED | TStatusType.PS_READABLE | TStatusType.PS_UPDOWNLOADABLE;
 
-            pInfo = new ParInfo("fc", st_Req, "0.000", TValueType.VAL_SINGLE, "Fc", 4);
+            pInfo = new ParInfo("fc", st_Req, "0.000", TValueType.VALTYPE_UINT32, "Fc", 4);
             pInfo.Unit = "Hz";
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("fr", st_Req, "0.000", TValueType.VAL_SINGLE, "Fr", 4);
+            pInfo = new ParInfo("fr", st_Req, "0.000", TValueType.VALTYPE_UINT32, "Fr", 4);
             pInfo.Unit = "Hz";
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("fts", st_Req, "0.000", TValueType.VAL_SINGLE, "Fts", 4);
+            pInfo = new ParInfo("fts", st_Req, "0.000", TValueType.VALTYPE_UINT32, "Fts", 4);
             pInfo.Unit = "Hz";
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("dpmax", st_Req, "0.000000", TValueType.VAL_SINGLE, "DPmax", 4);
+            pInfo = new ParInfo("dpmax", st_Req, "0.000000", TValueType.VALTYPE_UINT32, "DPmax", 4);
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("dpmin", st_Req, "0.000000", TValueType.VAL_SINGLE, "DPmin", 4);
+            pInfo = new ParInfo("dpmin", st_Req, "0.000000", TValueType.VALTYPE_UINT32, "DPmin", 4);
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("spmax", st_Req, "0.000000", TValueType.VAL_SINGLE, "SPmax", 4);
+            pInfo = new ParInfo("spmax", st_Req, "0.000000", TValueType.VALTYPE_UINT32, "SPmax", 4);
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("tsmax", st_Req, "0.0000", TValueType.VAL_SINGLE, "TSmax", 4);
+            pInfo = new ParInfo("tsmax", st_Req, "0.0000", TValueType.VALTYPE_UINT32, "TSmax", 4);
             pInfo.Unit = "degC";
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("tsmin", st_Req, "0.0000", TValueType.VAL_SINGLE, "TSmin", 4);
+            pInfo = new ParInfo("tsmin", st_Req, "0.0000", TValueType.VALTYPE_UINT32, "TSmin", 4);
             pInfo.Unit = "degC";
             m_parList.AddParameter(pInfo);
 
@@ -76,23 +78,23 @@ namespace DTMEjaServicePA
 			}
 
 
-            pInfo = new ParInfo("err_record_1", st_Req, "", TValueType.VAL_SINGLE, "Error record 1", 4);
-            pInfo.VariableType = TVariableType.VARTYPE_ENUM;
+            pInfo = new ParInfo("err_record_1", st_Req, "", TValueType.VALTYPE_UINT32, "Error record 1", 4);
+            pInfo.VariableType = TVariableType.VARIABLETYPE_BITENUMERATION;
 			pInfo.EnumRange = er;
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("err_record_2", st_Req, "", TValueType.VAL_SINGLE, "Error record 2", 4);
-            pInfo.VariableType = TVariableType.VARTYPE_ENUM;
+            pInfo = new ParInfo("err_record_2", st_Req, "", TValueType.VALTYPE_UINT32, "Error record 2", 4);
+            pInfo.VariableType = TVariableType.VARIABLETYPE_BITENUMERATION;
 			pInfo.EnumRange = er;
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("err_record_3", st_Req, "", TValueType.VAL_SINGLE, "Error record 3", 4);
-            pInfo.VariableType = TVariableType.VARTYPE_ENUM;
+            pInfo = new ParInfo("err_record_3", st_Req, "", TValueType.VALTYPE_UINT32, "Error record 3", 4);
+            pInfo.VariableType = TVariableType.VARIABLETYPE_BITENUMERATION;
 			pInfo.EnumRange = er;
             m_parList.AddParameter(pInfo);
 
-            pInfo = new ParInfo("err_record_4", st_Req, "", TValueType.VAL_SINGLE, "Error record 4", 4);
-            pInfo.VariableType = TVariableType.VARTYPE_ENUM;
+            pInfo = new ParInfo("err_record_4", st_Req, "", TValueType.VALTYPE_UINT32, "Error record 4", 4);
+            pInfo.VariableType = TVariableType.VARIABLETYPE_BITENUMERATION;
 			pInfo.EnumRange = er;
             m_parList.AddParameter(pInfo);
 
@@ -100,20 +102,20 @@ namespace DTMEjaServicePA
             // of par_comStack_id is the order the counter reply is unpacked in.
             foreach (string id in par_comStack_id)
             {
-                pInfo = new ParInfo(id, st_Req, "", TValueType.VAL_INTEGER, id, 2);      
+                pInfo = new ParInfo(id, st_Req, "", TValueType.VALTYPE_UINT16, id, 2);      
                 m_parList.AddParameter(pInfo);
             }
  
             // These three parameters are not in m_parList. They are reused on every step to build
             // each read request and to parse each reply.
-            pInfoAddr = (new ParInfo("read_memory_addr", TStatusType.VST_WRITEABLE | TStatusType.VST_CALCULATETIME,
-                TVariableType.VARTYPE_NORMAL, TValueType.VAL_SINGLE));
+            pInfoAddr = (new ParInfo("read_memory_addr", TStatusType.PS_WRITEABLE | TStatusType.PS_DIRECTMODE,
+                TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32));
             pInfoAddr.ByteLength = 4;
-            pInfoLen = (new ParInfo("read_memory_len", TStatusType.VST_WRITEABLE | TStatusType.VST_CALCULATETIME,
-                TVariableType.VARTYPE_NORMAL, TValueType.VAL_BYTE));
+            pInfoLen = (new ParInfo("read_memory_len", TStatusType.PS_WRITEABLE | TStatusType.PS_DIRECTMODE,
+                TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_BYTE));
             pInfoLen.ByteLength = 1;
-            pInfoData = (new ParInfo("read_memory_data", TStatusType.VST_READABLE | TStatusType.VST_CALCULATETIME,
-                TVariableType.VARTYPE_NORMAL, TValueType.VAL_INTEGER));
+            pInfoData = (new ParInfo("read_memory_data", TStatusType.PS_READABLE | TStatusType.PS_DIRECTMODE,
+                TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16));
             pInfoData.ByteLength = 2;
         }
         #endregion
@@ -210,7 +212,7 @@ namespace DTMEjaServicePA
             ArrayList Args = new ArrayList();
             m_replyPacket = new System.Collections.ArrayList();
 
-            ParInfo pp = new ParInfo("dummy", TStatusType.VST_RESERVED, ":s", TValueType.VAL_INVALID);
+            ParInfo pp = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_OBJECT);
             ParInfo p, p0;
             int id;
             switch (m_readPointer)
@@ -262,7 +264,7 @@ namespace DTMEjaServicePA
                         // data, padding the request to a fixed size.
                         for (id = 0; id < 8; id++)
                         {
-                            ParInfo pInfoDummy = (new ParInfo("default", TStatusType.VST_ENDPARAMETER | TStatusType.VST_READABLE, TVariableType.VARTYPE_NORMAL, TValueType.VAL_SINGLE));
+                            ParInfo pInfoDummy = (new ParInfo("default", TStatusType.PS_NOTEXIST | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32));
                             pInfoDummy.ByteLength = 4;
                             pInfoDummy.EditValue = 0;
                             Args.Add(pInfoDummy);
@@ -276,7 +278,7 @@ namespace DTMEjaServicePA
                         // bytes that are skipped. The value is written straight into the listed
                         // parameter.
                         p0 = m_parList.GetItemByID(htParIDLookup[m_readPointer / 2 - 1].Label);
-                        pp = new ParInfo("dummy", TStatusType.VST_RESERVED, "", TValueType.VAL_INVALID);
+                        pp = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_OBJECT);
                         pp.ByteLength = 28;
                         m_replyPacket.Add(pInfoAddr);
                         m_replyPacket.Add(pInfoLen);
@@ -419,7 +421,7 @@ namespace DTMEjaServicePA
             }
             _state = s;
             if (this.myOnCommStateChange != null) this.myOnCommStateChange(this, 
-                 new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_DEV_STATE_EVENT, _state));
+                 new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
             this.ReadParamFromDevice();
         }
 
@@ -432,7 +434,7 @@ namespace DTMEjaServicePA
             _state = EnumServiceState.SVCSTATE_IDLE; //notify ASAP
             base.OnReadMemFinished(errorType);
             if (this.myOnCommStateChange != null) this.myOnCommStateChange(this, 
-                 new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_DEV_STATE_EVENT, _state));
+                 new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
      
         }
 

@@ -6,6 +6,7 @@ using System.Collections;
 
 using BelneDor;
 using ModuleControls;
+using DTMEjxEjanextService2PA;
 
 namespace DTMEjaServicePA
 {
@@ -1086,39 +1087,39 @@ namespace DTMEjaServicePA
 			m_deviceReader.commStateChange += new OnCommStateChange(btnEnable_Disable);
 			m_deviceReader.updateParam += new OnUpdateParam (this.ParamUpdateHandler);
 
-			this.m_ActXItemList.Add(new ActXItemEntry("fc", this.textBox1, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("fr", this.textBox2, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("fts", this.textBox3, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("dpmax", this.textBox4, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("dpmin", this.textBox5, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("spmax", this.textBox6, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("tsmax", this.textBox7, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("tsmin", this.textBox8, null, null, null, TDlgModeType.PA1));
+			this.m_ActXItemList.Add(new ActXItemEntry("fc", this.textBox1, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("fr", this.textBox2, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("fts", this.textBox3, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("dpmax", this.textBox4, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("dpmin", this.textBox5, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("spmax", this.textBox6, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("tsmax", this.textBox7, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("tsmin", this.textBox8, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
 			// All four error records share the list view. UpdateParamDisplay tells them apart by
 			// name and turns each name into a column.
-			this.m_ActXItemList.Add(new ActXItemEntry("err_record_1", this.scListView1, null, null, null, TDlgModeType.PA2));
-			this.m_ActXItemList.Add(new ActXItemEntry("err_record_2", this.scListView1, null, null, null, TDlgModeType.PA2));
-			this.m_ActXItemList.Add(new ActXItemEntry("err_record_3", this.scListView1, null, null, null, TDlgModeType.PA2));
-			this.m_ActXItemList.Add(new ActXItemEntry("err_record_4", this.scListView1, null, null, null, TDlgModeType.PA2));
-			this.m_ActXItemList.Add(new ActXItemEntry("hw_restart_cnt", this.textBox9, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("sw_restart_cnt", this.textBox10, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("dl_restart_cnt", this.textBox11, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_ji_cnt", this.textBox12, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tim_cnt", this.textBox13, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_cns_cnt", this.textBox14, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_fcse_cnt", this.textBox15, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfr_cnt", this.textBox16, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_nept_cnt", this.textBox17, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfor_cnt", this.textBox18, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfur_cnt", this.textBox19, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tfor_cnt", this.textBox20, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tfur_cnt", this.textBox21, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("no_rcvbuf_cnt", this.textBox22, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("no_sndbuf_cnt", this.textBox23, null, null, null, TDlgModeType.PA1));
-			this.m_ActXItemList.Add(new ActXItemEntry("rcv_err_cnt", this.textBox24, null, null, null, TDlgModeType.PA1));
+			this.m_ActXItemList.Add(new ActXItemEntry("err_record_1", this.scListView1, null, null, null, TDlgModeType.IS_DLGMODE_LIST));
+			this.m_ActXItemList.Add(new ActXItemEntry("err_record_2", this.scListView1, null, null, null, TDlgModeType.IS_DLGMODE_LIST));
+			this.m_ActXItemList.Add(new ActXItemEntry("err_record_3", this.scListView1, null, null, null, TDlgModeType.IS_DLGMODE_LIST));
+			this.m_ActXItemList.Add(new ActXItemEntry("err_record_4", this.scListView1, null, null, null, TDlgModeType.IS_DLGMODE_LIST));
+			this.m_ActXItemList.Add(new ActXItemEntry("hw_restart_cnt", this.textBox9, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("sw_restart_cnt", this.textBox10, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("dl_restart_cnt", this.textBox11, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_ji_cnt", this.textBox12, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tim_cnt", this.textBox13, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_cns_cnt", this.textBox14, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_fcse_cnt", this.textBox15, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfr_cnt", this.textBox16, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_nept_cnt", this.textBox17, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfor_cnt", this.textBox18, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_rfur_cnt", this.textBox19, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tfor_cnt", this.textBox20, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("f1p_tfur_cnt", this.textBox21, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("no_rcvbuf_cnt", this.textBox22, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("no_sndbuf_cnt", this.textBox23, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
+			this.m_ActXItemList.Add(new ActXItemEntry("rcv_err_cnt", this.textBox24, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
 			// The last entry must stay in step with the designer. textBox18 to textBox25 sit in
 			// the right-hand column of the statistics group.
-			this.m_ActXItemList.Add(new ActXItemEntry("snd_err_cnt", this.textBox25, null, null, null, TDlgModeType.PA1));
+			this.m_ActXItemList.Add(new ActXItemEntry("snd_err_cnt", this.textBox25, null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
 			
 			// clear any stray text from the UI (these labels are all bound the form
 			// whereas the resources are bound to the actx controls)
@@ -1233,13 +1234,13 @@ namespace DTMEjaServicePA
 				return;
 
 			// A change made by the device takes precedence over a change made by the user.
-			if ((pInfo.Status & TParInfoStatus.parInfoStatusChangedByDevice) > 0)
+			if ((pInfo.Status & TStatusType.PS_INVALID) > 0)
 			{
 				itemX.StatusResID.Text = "!";
 				itemX.StatusResID.ForeColor = Color.Red;
 				itemX.ValResID.ForeColor = Color.Red;
 			}
-			else if ((pInfo.Status & TParInfoStatus.parInfoStatusChangedByUser) > 0)
+			else if ((pInfo.Status & TStatusType.PS_MODIFIED) > 0)
 			{
 				itemX.StatusResID.Text = "*";
 				itemX.StatusResID.ForeColor = Color.Blue;
@@ -1264,7 +1265,7 @@ namespace DTMEjaServicePA
 			// validate params
 			if (pInfo == null)
 				return;
-			if ((pInfo.Status & TParInfoStatus.parInfoStatusHidden) != 0)
+			if ((pInfo.Status & TStatusType.PS_NOTEXIST) != 0)
 				return;
 
 			int itemIndex = -1;
@@ -1303,14 +1304,15 @@ namespace DTMEjaServicePA
 			string strValue = "";
 			switch (pInfo.Type)
 			{
-				case TValueType.ParTypeReal32:	// 4 byte, fixed length				
+				case TValueType.VALTYPE_UINT32:	// 4 byte, fixed length				
 					float num;
 					// The value is treated as raw 32-bit data and converted to a float before
 					// pInfo.DisplayFormat is applied.
 					num = DTMDataConverter.GetEJAServiceFloat((uint) pInfo.Value);
 					strValue = string.Format("{0:" + pInfo.DisplayFormat + "}", num);
 					break;
-				case TValueType.ParTypeString:	// n/a
+				case TValueType.VALTYPE_UINT16:	// the 17 comm counters
+				case TValueType.VALTYPE_STRING:	// n/a
 					strValue = pInfo.Value.ToString();
 					break;
 				default:
@@ -1391,7 +1393,7 @@ namespace DTMEjaServicePA
 		private void btnEnable_Disable(object sender, AsyncStatusEventArgs e)
 		{
 
-			if (e.AsyncStatusType == TAsyncStatusEventArg.asyncStatusEventTypCommState)
+			if (e.AsyncStatusType == TAsyncStatusEventArg.EVNTARG_OTHERS)
 			{
 				byte bstate = Convert.ToByte(e.Message);
 				if (bstate == 0)
@@ -1436,7 +1438,7 @@ namespace DTMEjaServicePA
 			for (int i = 0; i < header.Size; i++)
 			{
 				parX = header.GetItemAtIndex(i);
-				if (parX.VariableType == TVariableType.varTypeEnum)
+				if (parX.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 				{
 					strLine += String.Format("{0,-20:s}\t, {1,-13:s}\r\n", parX.Label, parX.PrintToString());
 				}
@@ -1453,7 +1455,7 @@ namespace DTMEjaServicePA
 				parX = m_parList.GetItemByID(item.NameID);
 				if (parX != null)
 				{
-					if (parX.VariableType == TVariableType.varTypeBit)
+					if (parX.VariableType == TVariableType.VARIABLETYPE_BITENUMERATION)
 					{
 						ulong val = System.Convert.ToUInt32(parX.Value.ToString());
 						ushort msb = (ushort) (val & 0x0000FFFF);
@@ -1512,7 +1514,7 @@ namespace DTMEjaServicePA
 
 		private void ctlEJAService_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			this.Refresh();
+			panel1.Refresh();
 		}
 
 		private void btnRead_Click(object sender, System.EventArgs e)
