@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SDKTYPELIBLib;
 using BelneDor;
 using ServiceCommonUtils;
+using DTMEjxEjanextService2PA;
 
 namespace DTMEjxEjanextService1PA
 {
@@ -199,15 +200,15 @@ namespace DTMEjxEjanextService1PA
         {
             // All table parameters share these status flags. Only the display format, value type
             // and byte size come from the row.
-            TStatusType ChkStatus = TStatusType.devtab | TStatusType.edittab;
+            TStatusType ChkStatus = TStatusType.PS_UNINITIALIZED | TStatusType.PS_READABLE;
             
-            pInfoAddr =  new ParInfo("read_memory_addr", TStatusType.disp, TVariableType.dynamic, TValueType.valhex);
+            pInfoAddr =  new ParInfo("read_memory_addr", TStatusType.PS_WRITEABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32);
             // ByteLength sets the field widths on the wire: a 4-byte address, a 1-byte length and
             // a 2-byte data word.
             pInfoAddr.ByteLength = 4;
-            pInfoLen =  new ParInfo("read_memory_len", TStatusType.disp, TVariableType.dynamic, TValueType.ucharhex);
+            pInfoLen =  new ParInfo("read_memory_len", TStatusType.PS_WRITEABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_BYTE);
             pInfoLen.ByteLength = 1;
-            pInfoData =  new ParInfo("read_memory_data", TStatusType.disp | TStatusType.edittab, TVariableType.dynamic, TValueType.ushorthex);
+            pInfoData =  new ParInfo("read_memory_data", TStatusType.PS_WRITEABLE | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
             pInfoData.ByteLength = 2;
             
             for (int i = 0; i < NUM_OF_PAIR_STRUCTS; i++)
@@ -437,7 +438,7 @@ namespace DTMEjxEjanextService1PA
             ArrayList cmdVariableList = new ArrayList();
             m_replyPacket = new ArrayList();
 			ParInfo FinalPInfo;
-			ParInfo Item2 = new ParInfo("dummy", TStatusType.sim, ":s", TValueType.str);
+			ParInfo Item2 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_STRING);
 			int i;
 
             // Progress counts table rows, two steps per row. Example: pointer 20 with 53 passed in
@@ -490,7 +491,7 @@ namespace DTMEjxEjanextService1PA
                                 if (ParIDLookup[(m_readPointer + 1) / 2 - 1].RecSubIndex == 0)
                                 {
                                     ParInfo SelectErrRec;
-                                    SelectErrRec = new ParInfo("default", TStatusType.disp | TStatusType.edittab, TVariableType.dynamic, TValueType.ushorthex);
+                                    SelectErrRec = new ParInfo("default", TStatusType.PS_WRITEABLE | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                                     SelectErrRec.ByteLength = 2;
                                     // Two 2-byte words go to index 174, first SendItem1 and then
                                     // the record index, which makes the 4-byte length used below.
@@ -498,7 +499,7 @@ namespace DTMEjxEjanextService1PA
                                     //Write by DPB XNS commands
                                     cmdVariableList.Add(SelectErrRec);
                                     ParInfo SelectIndex;
-                                    SelectIndex = new ParInfo("default", TStatusType.disp | TStatusType.edittab, TVariableType.dynamic, TValueType.ushorthex);
+                                    SelectIndex = new ParInfo("default", TStatusType.PS_WRITEABLE | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                                     SelectIndex.ByteLength = 2;
                                     SelectIndex.EditValue = ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2;
                                     //Write by DPB XNS commands
@@ -525,7 +526,7 @@ namespace DTMEjxEjanextService1PA
                                 for (int index = 0; index < 8; index++)
                                 {
                                     ParInfo p1;
-                                    p1 = new ParInfo("default", TStatusType.disp | TStatusType.edittab, TVariableType.dynamic, TValueType.valhex);
+                                    p1 = new ParInfo("default", TStatusType.PS_WRITEABLE | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32);
                                     p1.ByteLength = 4;
                                     p1.EditValue = 0;
                                     cmdVariableList.Add(p1);
@@ -786,7 +787,7 @@ namespace DTMEjxEjanextService1PA
                                 // the value, then 28 filler bytes. The value lands in the row's
                                 // parameter.
                                 FinalPInfo = m_parList.GetItemByID(ParIDLookup[m_readPointer / 2 - 1].StrLabel);
-                                Item2 = new ParInfo("dummy", TStatusType.sim, "", TValueType.str);
+                                Item2 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_STRING);
                                 Item2.ByteLength = 28;
                                 m_replyPacket.Add(pInfoAddr);
                                 m_replyPacket.Add(pInfoLen);
@@ -921,7 +922,7 @@ namespace DTMEjxEjanextService1PA
                 return;
             _state = s;
             if (commStateChange != null)
-                commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_SERVICE_STATE, _state));
+                commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
 			base.ReadParamFromDevice();
         }
 
@@ -939,7 +940,7 @@ namespace DTMEjxEjanextService1PA
             }
             base.OnReadMemFinished(errorType);
             if (commStateChange != null)
-                commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.ASYNC_SERVICE_STATE, _state));
+                commStateChange(this, new AsyncStatusEventArgs(TAsyncStatusEventArg.EVNTARG_OTHERS, _state));
         }
         #endregion
         #region Decode Data

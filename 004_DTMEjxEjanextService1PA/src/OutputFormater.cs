@@ -75,36 +75,36 @@ namespace DTMEjxEjanextService1PA
                     {
                         // dtBuggy, and any type not listed, yields an empty string, so nothing is
                         // added to the output.
-                        case TValueType.dtBuggy:
+                        case TValueType.VALTYPE_OBJECT:
                             break;
 
-                        case TValueType.dtByte:
+                        case TValueType.VALTYPE_BYTE:
                             // Every line pads the label to 35 characters, then adds a tab and a
                             // comma before the value.
                             lclDisplayString = String.Format("{0,-35:s}"+"\t, " + "{1:X2}\r\n", string2Display, (Byte) workParInfo.Value);
                             break;
 
-                        case TValueType.dtDWord:
+                        case TValueType.VALTYPE_UINT16:
                             // dtDWord is cast to UInt16 and printed as four hex digits, while
                             // dtDWordLong uses UInt32 and eight digits.
                             lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:X4}\r\n", string2Display, (UInt16) workParInfo.Value);
                             break;
 
-                        case TValueType.dtDWordLong:
+                        case TValueType.VALTYPE_UINT32:
                             lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:X8}\r\n", string2Display, (UInt32) workParInfo.Value);
                             break;
 
-                        case TValueType.dtInt:
+                        case TValueType.VALTYPE_INT16:
                             // For a negative Int16, X4 prints its two's-complement bits; -1
                             // becomes FFFF.
                             lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:X4}\r\n", string2Display, (Int16) workParInfo.Value);
                             break;
 
-                        case TValueType.dtLong:
+                        case TValueType.VALTYPE_INT32:
                             lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:X8}\r\n", string2Display, (Int32) workParInfo.Value);
                             break;
 
-                        case TValueType.dtFloat:
+                        case TValueType.VALTYPE_SINGLE:
 							lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:F}\r\n", string2Display, (float)workParInfo.Value);
                             break;
                     }
@@ -138,7 +138,7 @@ namespace DTMEjxEjanextService1PA
             lclDisplayString="";
             // Only dtString and dtString10 values are shown; for any other type the label is
             // returned alone.
-            if ((TValueType.dtString == workParInfo.Type)||(TValueType.dtString10 == workParInfo.Type))
+            if ((TValueType.VALTYPE_STRING == workParInfo.Type)||(TValueType.VALTYPE_PACKEDASCII == workParInfo.Type))
             {
                 lclDisplayString = String.Format("{0,-35:s}"+"\t, " + "{1:s}", string2Display, (string) workParInfo.Value);
             }
@@ -174,7 +174,7 @@ namespace DTMEjxEjanextService1PA
 
             switch (workParInfo.Type)
             {
-                case TValueType.dtDate:
+                case TValueType.VALTYPE_DATE:
                 {
                     uint	date;
                     date = (uint)workParInfo.Value;
@@ -184,7 +184,7 @@ namespace DTMEjxEjanextService1PA
                     lclCombinedString = String.Format("{0,-35:s}"+"\t, " + "{1:s}"+"\n", string2Display, lclDisplayString);
                     break;
                 }
-                case TValueType.dtLongDate:
+                case TValueType.VALTYPE_DATEANDTIME:
                 {
                     ulong	ulongDate;
                     ulongDate = (ulong)workParInfo.Value;
@@ -265,29 +265,29 @@ namespace DTMEjxEjanextService1PA
                 {
                     switch (workParInfo.Type)
                     {
-                        case TValueType.dtByte:
+                        case TValueType.VALTYPE_BYTE:
                             // Unlike the upload formatter, this one prints values in decimal; a
                             // byte 0xFF shows as 255.
                             lclDisplayString = string.Format("{0,-35:s}"+"\t, " + "{1:d}\r\n", string2Display, (Byte) workParInfo.Value);
                             break;
 
-                        case TValueType.dtDWord:
+                        case TValueType.VALTYPE_UINT16:
                             lclDisplayString = string.Format("{0,-35:s}" + "\t, " + "{1:d}\r\n", string2Display, (UInt16) workParInfo.Value);
                             break;
 
-                        case TValueType.dtDWordLong:
+                        case TValueType.VALTYPE_UINT32:
                             lclDisplayString = string.Format("{0,-35:s}" + "\t, " + "{1:d}\r\n", string2Display, (UInt32) workParInfo.Value);
                             break;
 
-                        case TValueType.dtInt:
+                        case TValueType.VALTYPE_INT16:
                             lclDisplayString = string.Format("{0,-35:s}" + "\t, " + "{1:d}\r\n", string2Display, (Int16) workParInfo.Value);
                             break;
 
-                        case TValueType.dtLong:
+                        case TValueType.VALTYPE_INT32:
                             lclDisplayString = string.Format("{0,-35:s}" + "\t, " + "{1:d}\r\n", string2Display, (Int32) workParInfo.Value);
                             break;
 
-                        case TValueType.dtFloat:
+                        case TValueType.VALTYPE_SINGLE:
                             lclDisplayString = string.Format("{0,-35:s}" + "\t, " + "{1:G}\r\n", string2Display, workParInfo.Value);
                             break;
                     }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ModuleControls;
 using BelneDor;
 using ServiceCommonUtils;
+using DTMEjxEjanextService2PA;
 
 namespace DTMEjxEjanextService1PA
 {
@@ -244,13 +245,13 @@ namespace DTMEjxEjanextService1PA
 				return ;
 			}
 			// A spec error takes precedence over a locked status when both bits are set.
-			if(((int)pInfo.Status & (int)BelneDor.TParStatus.PSpecErr)>0)
+			if(((int)pInfo.Status & (int)BelneDor.TStatusType.PS_INVALID)>0)
 			{
 				enty.StatusResID.Text = "!";
 				enty.StatusResID.ForeColor = Color.Red;
 				enty.ValResID.ForeColor = Color.Red;
 			}
-			else if(((int)pInfo.Status & (int)BelneDor.TParStatus.PLocked)>0)
+			else if(((int)pInfo.Status & (int)BelneDor.TStatusType.PS_LOCKED)>0)
 			{
 				enty.StatusResID.Text = "*";
 				enty.StatusResID.ForeColor = Color.Blue;
@@ -280,7 +281,7 @@ namespace DTMEjxEjanextService1PA
 
 		private void btnEnable_Disable(object sender, AsyncStatusEventArgs e)
 		{
-			if ( e.AsyncStatusType == TAsyncStatusEventArg.evComState )
+			if ( e.AsyncStatusType == TAsyncStatusEventArg.EVNTARG_OTHERS )
 			{
 				// A state of zero enables the buttons and loads the reader's text; any other value
 				// disables them.
@@ -340,7 +341,7 @@ namespace DTMEjxEjanextService1PA
 
 		private void ctlEJXEJANEXTService1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			this.Refresh();
+			this.panel1.Refresh();
 		}
 
 		private void btnCSV_Click(object sender, System.EventArgs e)
