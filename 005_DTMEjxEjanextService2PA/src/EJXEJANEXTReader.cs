@@ -26,7 +26,8 @@ namespace DTMEjxEjanextService2PA
         protected const int NUM_OF_PAIR_STRUCTS_GENERAL = 32;
         /// <summary>
         /// At most one of these three flags steers the next READ_PARAM run, checked in the order
-        /// memory, general, clear. ReadVarNext clears a flag when its sequence finishes.
+        /// memory, general, clear. ReadVarNext clears a flag when its sequence finishes, and
+        /// OnReadMemFinished clears all three when a pass ends.
         /// </summary>
         public bool isReadMemoryNow = false;
         public bool isGeneralReadNow = false;
@@ -1015,6 +1016,8 @@ namespace DTMEjxEjanextService2PA
             // request made from them is accepted. Listeners receive the same COMMAND_START kind
             // here, with the state now idle.
             _state = EnumServiceState.SVCSTATE_IDLE;
+            // A pass that ends on an error must not leave its flag set to steer the next run.
+            isReadMemoryNow = isGeneralReadNow = isClearRecoverCountNow = false;
 
             base.OnReadMemFinished(errorType);
             if (commStateChange != null)

@@ -640,14 +640,15 @@ namespace DTMEjxEjanextService2PA
                 {
                     switch (length)
                     {
-                        // The device value is read as left-aligned in a 32-bit word: for length 1
-                        // only the top byte is kept, e.g. 0x12345678 gives 0x12, and length 2
-                        // gives 0x1234.
-                        case 1: outputData = ((uint)pInfo.Value & 0xFF000000) >> 24; break;
-                        case 2: outputData = ((uint)pInfo.Value & 0xFFFF0000) >> 16; break;
-                        case 3: outputData = ((uint)pInfo.Value & 0xFFFFFF00) >> 8; break;
+                        // The reader puts the bytes read in the low end of the value: for length 1
+                        // only the low byte is kept, e.g. 0x12345678 gives 0x78, and length 2
+                        // gives 0x5678. Convert also takes the UInt16 command word reported under
+                        // the same name.
+                        case 1: outputData = Convert.ToUInt32(pInfo.Value) & 0x000000FF; break;
+                        case 2: outputData = Convert.ToUInt32(pInfo.Value) & 0x0000FFFF; break;
+                        case 3: outputData = Convert.ToUInt32(pInfo.Value) & 0x00FFFFFF; break;
                         // Lengths 4 and above, and also 0, fall through to the whole 32-bit value.
-                        default: outputData = (uint)pInfo.Value; break;
+                        default: outputData = Convert.ToUInt32(pInfo.Value); break;
                     }
                 }
                 
@@ -702,7 +703,7 @@ namespace DTMEjxEjanextService2PA
                             float floatValue = DTMDataConverter.GetEJAServiceFloat((uint)pInfo.Value);
                             // BARO values arrive as raw 32-bit words and are converted to float
                             // before formatting.
-                            strValue = String.Format("{0:" + pInfo.DisplayFormat + "}", floatValue);
+                            strValue = String.Format("{0" + pInfo.DisplayFormat + "}", floatValue);
 
                             break;
                         }
@@ -770,7 +771,7 @@ namespace DTMEjxEjanextService2PA
                 case (TValueType.VALTYPE_UINT32):
                     {
                         float floatValue = DTMDataConverter.GetEJAServiceFloat((uint)pInfo.Value);
-                        strValue = String.Format("{0:" + pInfo.DisplayFormat + "}", floatValue);
+                        strValue = String.Format("{0" + pInfo.DisplayFormat + "}", floatValue);
                         break;
                     }
                 case (TValueType.VALTYPE_BYTE):
@@ -928,8 +929,9 @@ namespace DTMEjxEjanextService2PA
 
         private void ctlEJXEJANEXTService2_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
-            // Refresh forces an immediate repaint from inside Paint.
-            Refresh();
+            // The panel that covers the control is repainted with its children; refreshing the
+            // control itself from its own Paint would paint it again without end.
+            panel1.Refresh();
         }
 
         //「Read」ボタンを押した時の処理
