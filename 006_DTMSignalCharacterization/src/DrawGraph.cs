@@ -946,11 +946,11 @@ namespace DTMSignalCharacterization
                             if (ae.StatusResID != null)
                             {
                                 PictureBox p = (PictureBox)ae.StatusResID;
-                                if ((par_info.Status & BelneDor.TStatusType.PRMSTAT_OPR_WRITING) != 0)
+                                if ((par_info.Status & BelneDor.TStatusType.PS_TRANSIENT) != 0)
                                 {
                                     BitmapChange(par_info.Status, ae);
                                 }
-                                else if ((par_info.Status & BelneDor.TStatusType.PRMSTAT_OPR_READING) != 0)
+                                else if ((par_info.Status & BelneDor.TStatusType.PS_UNINITIALIZED) != 0)
                                 {
                                     BitmapChange(par_info.Status, ae);
                                 }
@@ -1000,7 +1000,7 @@ namespace DTMSignalCharacterization
                                 BelneDor.ParInfo par_info_num = ((BelneDor.ParList)m_ParCollection).GetItemByID("trans1_tab_entry");
                                 // The entry-number parameter mirrors the actual count and is
                                 // marked valid, so its icon does not stay red after a read.
-                                par_info_num.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                                par_info_num.Status &= (~BelneDor.TStatusType.PS_INVALID);
                                 par_info_num.Value = int.Parse(this.ctrlGraph2.Text);
                                 
                                 for (int j = 0; j < m_ActXItemList.Count; j++)
@@ -1016,7 +1016,7 @@ namespace DTMSignalCharacterization
                                     EnableXYPairForLoop(int.Parse(this.ctrlGraph2.Text));
                                 }
                             }
-                            else if (par_info.Type == BelneDor.TValueType.TYPE_FLOAT)
+                            else if (par_info.Type == BelneDor.TValueType.VALTYPE_SINGLE)
                             {
                                 if (this.isDownloadingSequenceNow == false)
                                 {
@@ -1026,7 +1026,7 @@ namespace DTMSignalCharacterization
                                     ae.ValResID.Text = string.Format("{0:0.00}", sdev);
                                 }
                             }
-                            else if (par_info.Type == BelneDor.TValueType.TYPE_BYTE)
+                            else if (par_info.Type == BelneDor.TValueType.VALTYPE_BYTE)
                             {
                                 // While both buttons are disabled (after a download), a byte value
                                 // of 2 arms the sequence. Two later values of 1 then clear and
@@ -1060,7 +1060,7 @@ namespace DTMSignalCharacterization
                                     ctrlButton2.Enabled = true;
                                 }
                             }
-                            else if (par_info.Type == BelneDor.TValueType.TYPE_STRING)
+                            else if (par_info.Type == BelneDor.TValueType.VALTYPE_STRING)
                             {
                                 if (this.isDownloadingSequenceNow == false)
                                 {
@@ -1137,7 +1137,7 @@ namespace DTMSignalCharacterization
                         parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
                         if (ae != null && ae.StatusResID != null)
                         {
-                            parInfo.Status |= BelneDor.TStatusType.PRMSTAT_OPR_EDIT;
+                            parInfo.Status |= BelneDor.TStatusType.PS_MODIFIED;
                         }
                     }
                 }
@@ -1173,14 +1173,14 @@ namespace DTMSignalCharacterization
                 if (isOK4Graph == false && parInfo != null)
                 {
                     ctrl.ForeColor = Color.Red;
-                    parInfo.Status |= BelneDor.TStatusType.PRMSTAT_OPR_INVALID;
+                    parInfo.Status |= BelneDor.TStatusType.PS_INVALID;
                 }
                 else
                 {
                     DrawGraphic();
                     if (parInfo != null)
                     {
-                        parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                        parInfo.Status &= (~BelneDor.TStatusType.PS_INVALID);
                         // The edit mark is dropped when the typed value and the stored value print
                         // the same to two decimals.
                         string disp_format = ":0.00";
@@ -1188,7 +1188,7 @@ namespace DTMSignalCharacterization
                         string tempStr1 = String.Format("{0" + disp_format + "}", parInfo.Value);
                         if (tempStr1 == tempStr)
                         {
-                            parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
+                            parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                         }
                     }
                 }
@@ -1397,13 +1397,13 @@ namespace DTMSignalCharacterization
                     {
                         BelneDor.ActXItemEntry ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
                         BelneDor.ParInfo parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
-                        if ((parInfo.Status & BelneDor.TStatusType.PRMSTAT_OPR_INVALID) != 0)
+                        if ((parInfo.Status & BelneDor.TStatusType.PS_INVALID) != 0)
                         {
                             return;
                         }
-                        if (ae.StatusResID != null && (parInfo.Status & BelneDor.TStatusType.PRMSTAT_OPR_EDIT) != 0)
+                        if (ae.StatusResID != null && (parInfo.Status & BelneDor.TStatusType.PS_MODIFIED) != 0)
                         {
-                            parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_READ_ERROR);
+                            parInfo.Status &= (~BelneDor.TStatusType.PS_WRITEERROR);
                             BitmapChange(parInfo.Status, ae);
                         }
 
@@ -1416,15 +1416,15 @@ namespace DTMSignalCharacterization
                         else if (ae.NameID == "trans1_tab_entry")
                         {
                             parInfo.Value = ae.ValResID.Text;
-                            parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
+                            parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                             BitmapChange(parInfo.Status, ae);
                         }
                         else if (ae.ValResID.Text == "")
                         {
                             ae.ValResID.Text = "";
-                            parInfo.Type = BelneDor.TValueType.TYPE_STRING;
+                            parInfo.Type = BelneDor.TValueType.VALTYPE_STRING;
                             parInfo.Value = ae.ValResID.Text.ToString();
-                            parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
+                            parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                             BitmapChange(parInfo.Status, ae);
                         }
                         else
@@ -1433,11 +1433,11 @@ namespace DTMSignalCharacterization
                             // "0.255", and the type is switched back to float if a blank had made
                             // it a string.
                             parInfo.Value = (float.Parse(ae.ValResID.Text) / 100).ToString();
-                            if (parInfo.Type == BelneDor.TValueType.TYPE_STRING)
+                            if (parInfo.Type == BelneDor.TValueType.VALTYPE_STRING)
                             {
-                                parInfo.Type = BelneDor.TValueType.TYPE_FLOAT;
+                                parInfo.Type = BelneDor.TValueType.VALTYPE_SINGLE;
                             }
-                            parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
+                            parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                             BitmapChange(parInfo.Status, ae);
                         }
                         return;
@@ -1459,8 +1459,8 @@ namespace DTMSignalCharacterization
                 {
                     BelneDor.ParInfo par_info = ((BelneDor.ParList)m_ParCollection).GetItemByID("sc_enable");
                     ((ComboBox)ae.ValResID).SelectedIndex = par_info.EnumRange.GetIndexByValue(par_info.Value2Int64());
-                    par_info.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
-                    par_info.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                    par_info.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
+                    par_info.Status &= (~BelneDor.TStatusType.PS_INVALID);
                     BitmapChange(par_info.Status, ae);
                     return;
                 }
@@ -1480,23 +1480,23 @@ namespace DTMSignalCharacterization
                 // Combined flags still pass.
                 if (ae.ValResID.Name == ctrl.Name &&
                     this.m_ParCollection != null &&
-                    parInfo.Status != BelneDor.TStatusType.PRMSTAT_READ_ERROR)
+                    parInfo.Status != BelneDor.TStatusType.PS_WRITEERROR)
                 {
                     if (ae.StatusResID != null)
                     {
-                        parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
-                        parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                        parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
+                        parInfo.Status &= (~BelneDor.TStatusType.PS_INVALID);
                         BitmapChange(parInfo.Status, ae);
                     }
                     // Leaving the box rewrites the text from the stored value, which discards any
                     // text not committed with Enter.
-                    if (parInfo.Type == BelneDor.TValueType.TYPE_FLOAT)
+                    if (parInfo.Type == BelneDor.TValueType.VALTYPE_SINGLE)
                     {
                         Double sdev = System.Convert.ToDouble(((float)parInfo.Value) * 100);
 
                         ae.ValResID.Text = String.Format("{0:0.00}", sdev);
                     }
-                    else if (parInfo.Type == BelneDor.TValueType.TYPE_BYTE)
+                    else if (parInfo.Type == BelneDor.TValueType.VALTYPE_BYTE)
                     {//trans1_tab_entry
                         ae.ValResID.Text = parInfo.Value.ToString();
                         DrawGraphic();
@@ -1516,25 +1516,25 @@ namespace DTMSignalCharacterization
             if (ae.StatusResID != null)
             {
                 PictureBox p = (PictureBox)ae.StatusResID;
-                if ((statusType & BelneDor.TStatusType.PRMSTAT_OPR_INVALID) != 0)
+                if ((statusType & BelneDor.TStatusType.PS_INVALID) != 0)
                 {
                     ae.ValResID.ForeColor = Color.Red;
                     p.Image = imgInvalid;
                     return;
                 }
-                else if ((statusType & BelneDor.TStatusType.PRMSTAT_OPR_EDIT) != 0)
+                else if ((statusType & BelneDor.TStatusType.PS_MODIFIED) != 0)
                 {
                     ae.ValResID.ForeColor = Color.Black;
                     p.Image = imgEdit;
                     return;
                 }
-                else if ((statusType & BelneDor.TStatusType.PRMSTAT_OPR_UNCONFIRMED) != 0)
+                else if ((statusType & BelneDor.TStatusType.PS_TRANSIENT) != 0)
                 {
                     ae.ValResID.ForeColor = Color.Black;
                     p.Image = imgToBeWritten;
                     return;
                 }
-                else if ((statusType & BelneDor.TStatusType.PRMSTAT_READ_ERROR) != 0)
+                else if ((statusType & BelneDor.TStatusType.PS_WRITEERROR) != 0)
                 {
                     //Update the bitmap to ReadWriteError icon
                     ae.ValResID.ForeColor = Color.Red;
@@ -1591,12 +1591,12 @@ namespace DTMSignalCharacterization
                     int selectedIndex = par_Info.EnumRange.GetIndexByValue(par_Info.Value2Int64());
                     if (((ComboBox)ctrl).SelectedIndex != selectedIndex)
                     {
-                        par_Info.Status |= BelneDor.TStatusType.PRMSTAT_OPR_EDIT;
+                        par_Info.Status |= BelneDor.TStatusType.PS_MODIFIED;
                     }
                     else
                     {
-                        par_Info.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);
-                        par_Info.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                        par_Info.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
+                        par_Info.Status &= (~BelneDor.TStatusType.PS_INVALID);
                     }
                     BitmapChange(par_Info.Status, ae);
                     return;
@@ -1626,8 +1626,8 @@ namespace DTMSignalCharacterization
             if(((TextBox)ctrl).Modified == true)
             {
                 ((TextBox)ctrl).Modified = false;
-                parInfo.Status |= BelneDor.TStatusType.PRMSTAT_OPR_EDIT;
-                parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_INVALID);
+                parInfo.Status |= BelneDor.TStatusType.PS_MODIFIED;
+                parInfo.Status &= (~BelneDor.TStatusType.PS_INVALID);
             }
 
             int num_pairs_int = -1;
@@ -1640,14 +1640,14 @@ namespace DTMSignalCharacterization
             if (num_pairs_int < 2 || num_pairs_int > ENTRY_NUM)
             {
                 ctrl.ForeColor = Color.Red;
-                parInfo.Status |= BelneDor.TStatusType.PRMSTAT_OPR_INVALID;
+                parInfo.Status |= BelneDor.TStatusType.PS_INVALID;
             }
             long tmpVal = parInfo.Value2Int64();
             // Typing back the stored count clears the edit mark.
             if (ctrl.Text == tmpVal.ToString())
-            {   parInfo.Status &= (~BelneDor.TStatusType.PRMSTAT_OPR_EDIT);   }
+            {   parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);   }
             BitmapChange(parInfo.Status, ae);
-            if ((parInfo.Status & BelneDor.TStatusType.PRMSTAT_OPR_INVALID) == 0)
+            if ((parInfo.Status & BelneDor.TStatusType.PS_INVALID) == 0)
             {
                 EnableXYPairWrite_protect();
                 DrawGraphic();

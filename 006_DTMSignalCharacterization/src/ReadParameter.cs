@@ -132,12 +132,12 @@ namespace DTMSignalCharacterization
 		public virtual void SDKAsyncStatus_asyncResult(object sender, AsyncStatusEventArgs msg)
 		{
 
-			if(msg.AsyncStatusType == TAsyncStatusEventArg.E_ExStatus)
+			if(msg.AsyncStatusType == TAsyncStatusEventArg.EVTNARG_ERRINFO)
 			{
 				return;
 			}
 
-			if(msg.AsyncStatusType == TAsyncStatusEventArg.E_AsyncResult)
+			if(msg.AsyncStatusType == TAsyncStatusEventArg.EVNTARG_STATUS)
 			{
 				SDKTYPELIBLib.enumSDKAsyncStatus AsyncResult = (SDKTYPELIBLib.enumSDKAsyncStatus)msg.Message;
 

@@ -82,7 +82,9 @@ namespace BelneDor
 		}
 
 		/// <summary>
-		/// Asks the host for the current value; the answer comes back through UpdateParamDisplay.
+		/// Hands the held value to the listeners at once with the attribute's code (callers act on
+		/// it right after the call), then asks the host for the current value, which comes back
+		/// through Update.
 		/// </summary>
 		public void ReadParamAttrByID(string nameID, enumSDKStdAttributeObserver attribute)
 		{
@@ -92,6 +94,7 @@ namespace BelneDor
 				return;
 			}
 
+			NotifyListeners(pInfo, (int)attribute);
 			DictionaryEntry entry = (DictionaryEntry)m_observers[pInfo];
 			((ISDKObserver)entry.Key).Enable((int)entry.Value);
 		}

@@ -60,15 +60,16 @@ namespace SDKTYPELIBLib
 	}
 
 	/// <summary>
-	/// The value attribute is observe-item code 1 and the label code 11, the codes that the
-	/// parameter list passes to its listeners.
+	/// The observe-item codes that the parameter list passes to its listeners: value 1, validity 5.
+	/// DrawGraph shows values in its opLabel branch (code 1, as SdkActXParList and ReadParameter
+	/// send them) and status icons in its opCurrVal branch (code 5).
 	/// </summary>
 	public enum enumSDKStdAttributeObserver
 	{
 		soaVALUE = 1,
 		enumSDKStdAttrParamValue = 1,
-		opCurrVal = 1,
-		opLabel = 11,
+		opCurrVal = 5,
+		opLabel = 1,
 		soaSTATUS = 20
 	}
 
