@@ -330,8 +330,8 @@ namespace ElteNex
 			{
 				tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NORMAL;
 				pID = (ActXItemID)tn.Tag;
-				if (pID.Category == TStatusCategory.eCatBitEnumAlarm ||
-					pID.Category == TStatusCategory.eCatBitEnumNC)
+				if (pID.Category == TStatusCategory.STATUS_ERROR ||
+					pID.Category == TStatusCategory.STATUS_WARNING)
 				{
 					tn.Text = ((ParList)m_ParCollection).GetParamBitCaption(
 						pID.ParNameID, pID.BitIndex);
@@ -344,7 +344,7 @@ namespace ElteNex
 			}
 			tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NORMAL;
 			pID = (ActXItemID)tn.Tag;
-			if (pID.Category == TStatusCategory.eCatSubTitle)
+			if (pID.Category == TStatusCategory.LABEL)
 			{
 				foreach (LabelInfo li in m_LabelList)
 				{
@@ -366,25 +366,25 @@ namespace ElteNex
 				{
 					if (pInfo.EnumRange.ContainsValue(Math.Abs(pID.BitIndex)))
 					{
-						if (pID.Category == TStatusCategory.eCatBitEnumSkip)
+						if (pID.Category == TStatusCategory.INVALID_STATUS_ERROR)
 						{
-							pID.Category = TStatusCategory.eCatBitEnumAlarm;
+							pID.Category = TStatusCategory.STATUS_ERROR;
 						}
-						else if (pID.Category == TStatusCategory.eCatBitEnumSkipNC)
+						else if (pID.Category == TStatusCategory.INVALID_STATUS_WARNING)
 						{
-							pID.Category = TStatusCategory.eCatBitEnumNC;
+							pID.Category = TStatusCategory.STATUS_WARNING;
 						}
 						tn.Tag = pID;
 					}
 					else
 					{
-						if (pID.Category == TStatusCategory.eCatBitEnumAlarm)
+						if (pID.Category == TStatusCategory.STATUS_ERROR)
 						{
-							pID.Category = TStatusCategory.eCatBitEnumSkip;
+							pID.Category = TStatusCategory.INVALID_STATUS_ERROR;
 						}
-						else if (pID.Category == TStatusCategory.eCatBitEnumNC)
+						else if (pID.Category == TStatusCategory.STATUS_WARNING)
 						{
-							pID.Category = TStatusCategory.eCatBitEnumSkipNC;
+							pID.Category = TStatusCategory.INVALID_STATUS_WARNING;
 						}
 						tn.Tag = pID;
 					}
@@ -421,7 +421,7 @@ namespace ElteNex
 			{
 				TreeNode tnNode = null;
 				ActXItemID pSubID = (ActXItemID)subTN.Tag;
-				if (pSubID.Category == TStatusCategory.eCatSubTitle) tnNode = UpdateViewSubTree(subTN);
+				if (pSubID.Category == TStatusCategory.LABEL) tnNode = UpdateViewSubTree(subTN);
 				else
 				{
 					bool found = filter.FilterLeafNode(pSubID);
@@ -480,8 +480,8 @@ namespace ElteNex
 			ActXItemID pID = (ActXItemID)tn.Tag;
 			if (tn.Nodes.Count == 0)		// No sub node 
 			{
-				if (pID.Category == TStatusCategory.eCatBitEnumSkip ||
-					pID.Category == TStatusCategory.eCatBitEnumSkipNC)
+				if (pID.Category == TStatusCategory.INVALID_STATUS_ERROR ||
+					pID.Category == TStatusCategory.INVALID_STATUS_WARNING)
 				{
 					return false;
 				}
@@ -520,7 +520,7 @@ namespace ElteNex
 				foreach (TreeNode subTN in tn.Nodes)
 				{
 					ActXItemID pSubID = (ActXItemID)subTN.Tag;
-					if (pSubID.Category == TStatusCategory.eCatSubTitle)
+					if (pSubID.Category == TStatusCategory.LABEL)
 					{
 						if (pSubID.BitIndex > maxValue)
 						{
@@ -537,12 +537,12 @@ namespace ElteNex
 				}
 				// A value matching no alarm or NC category, including 0, resets the colour to the
 				// tree background. In NE107 mode, red and yellow are never set here.
-				if (maxValue == (int)TStatusCategory.eCatBitEnumAlarm)
+				if (maxValue == (int)TStatusCategory.STATUS_ERROR)
 				{
 					if (!isNE107)
 						tn.BackColor = System.Drawing.Color.Red;
 				}
-				else if (maxValue == (int)TStatusCategory.eCatBitEnumNC)
+				else if (maxValue == (int)TStatusCategory.STATUS_WARNING)
 				{
 					if (!isNE107)
 						tn.BackColor = System.Drawing.Color.Yellow;
@@ -574,7 +574,7 @@ namespace ElteNex
 			if (nIndex<0) return;
 
 			BelneDor.ParInfo pI = (BelneDor.ParInfo)varNewValue;
-			if (pI.VariableType==BelneDor.TVariableType.eTypeBitEnum)
+			if (pI.VariableType==BelneDor.TVariableType.VARIABLETYPE_BITENUMERATION)
 			{
 				DisplayBitEnumByIndex(nIndex, pI);
 			}
@@ -621,7 +621,7 @@ namespace ElteNex
 
 			if ((int)BelneDor.AdvanceObserver.eObserveValue == observeItem)
 			{
-				if (pInfo.VariableType==BelneDor.TVariableType.eTypeBitEnum)
+				if (pInfo.VariableType==BelneDor.TVariableType.VARIABLETYPE_BITENUMERATION)
 				{
 					DisplayBitEnumByIndex(nIndex, pInfo);
 				}
@@ -640,25 +640,25 @@ namespace ElteNex
 				ActXItemID pID = (ActXItemID)tn.Tag;
 				if (pID.BitIndex < 0)
 				{
-					if (pID.Category == TStatusCategory.eCatBitEnumAlarm &&
+					if (pID.Category == TStatusCategory.STATUS_ERROR &&
 						m_timerState==0)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.ALARM1;
 						return;
 					}
-					else if (pID.Category == TStatusCategory.eCatBitEnumAlarm &&
+					else if (pID.Category == TStatusCategory.STATUS_ERROR &&
 						m_timerState==1)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.ALARM2;
 						return;
 					}
-					else if (pID.Category == TStatusCategory.eCatBitEnumNC &&
+					else if (pID.Category == TStatusCategory.STATUS_WARNING &&
 						m_timerState==0)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NC1;
 						return;
 					}
-					else if (pID.Category == TStatusCategory.eCatBitEnumNC &&
+					else if (pID.Category == TStatusCategory.STATUS_WARNING &&
 						m_timerState==1)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NC2;
@@ -679,27 +679,27 @@ namespace ElteNex
 				}
 
 				ActXItemID pID = (ActXItemID)tn.Tag;
-				if (pID.Category == TStatusCategory.eCatSubTitle)
+				if (pID.Category == TStatusCategory.LABEL)
 				{
-					if (pID.BitIndex == (int)TStatusCategory.eCatBitEnumAlarm &&
+					if (pID.BitIndex == (int)TStatusCategory.STATUS_ERROR &&
 						m_timerState==0)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.ALARM1;
 						return;
 					}
-					else if (pID.BitIndex == (int)TStatusCategory.eCatBitEnumAlarm &&
+					else if (pID.BitIndex == (int)TStatusCategory.STATUS_ERROR &&
 						m_timerState==1)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.ALARM2;
 						return;
 					}
-					else if (pID.BitIndex == (int)TStatusCategory.eCatBitEnumNC &&
+					else if (pID.BitIndex == (int)TStatusCategory.STATUS_WARNING &&
 						m_timerState==0)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NC1;
 						return;
 					}
-					else if (pID.BitIndex == (int)TStatusCategory.eCatBitEnumNC &&
+					else if (pID.BitIndex == (int)TStatusCategory.STATUS_WARNING &&
 						m_timerState==1)
 					{
 						tn.ImageIndex = (int)ALVARIOClasses.StatusImage.NC2;

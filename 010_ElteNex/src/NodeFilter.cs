@@ -68,11 +68,11 @@ namespace ElteNex
 				// are hidden.
 				switch (tag.Category)
 				{
-					case (BelneDor.TStatusCategory.statWarning_2):
+					case (BelneDor.TStatusCategory.STATUS_WARNING):
 						retBool = _showWarning;
 						break;
 
-					case (BelneDor.TStatusCategory.statFatalError_3):
+					case (BelneDor.TStatusCategory.STATUS_ERROR):
 						retBool = _showError;
 						break;
 				}
@@ -81,7 +81,7 @@ namespace ElteNex
 			{
 				// Bit nodes in the Maintenance or Notification categories are always hidden. All
 				// other bit nodes follow ShowNormal.
-				if ((int)tag.Category == (int)BelneDor.TStatusCategory.statMaintenance_2 || (int)tag.Category == (int)BelneDor.TStatusCategory.statNotification_3)
+				if ((int)tag.Category == (int)BelneDor.TStatusCategory.INVALID_STATUS_WARNING || (int)tag.Category == (int)BelneDor.TStatusCategory.INVALID_STATUS_ERROR)
 				{
 					retBool = false;
 				}

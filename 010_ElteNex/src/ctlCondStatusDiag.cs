@@ -174,7 +174,7 @@ namespace ElteNex
 
 
                 // Filter flag changes on the indicator are passed to the status tree.
-                checkErrorWarning1.checkErrorWarningHandler += new CheckErrorWarningEventHandler(deviceStatus1.onFilterFlagChanged);
+                checkErrorWarning1.checkErrorWarningHandler += new CheckErrorWarning.CheckErrorWarningEventHandler(deviceStatus1.onFilterFlagChanged);
 
                 // 値の変化の監視に登録する
                 parList.AttachListener(deviceStatus1);

@@ -458,11 +458,11 @@ namespace ElteNex
 			// The cast throws if varNewValue is not a ParInfo. Types other than float and enum are
 			// ignored.
 			BelneDor.ParInfo info = ((BelneDor.ParInfo)varNewValue);
-			if(info.VariableType == BelneDor.TVariableType.VAR_FLOAT)
+			if(info.VariableType == BelneDor.TVariableType.VARIABLETYPE_DEFAULT)
 			{
 				DisplayValueByIndex(nCtrlIndex, info);
 			}
-			else if(info.VariableType == BelneDor.TVariableType.VAR_ENUM)
+			else if(info.VariableType == BelneDor.TVariableType.VARIABLETYPE_ENUMERATION)
 			{
 				//  If comBox, list plane index search, dispaly list		
 				DisplayValEnumByIndex(nCtrlIndex, info);
@@ -476,7 +476,7 @@ namespace ElteNex
 			BelneDor.ParInfo	pInfo)
 		{
 			if(nCtrlIndex < 0) return;
-			if(pInfo.VariableType == BelneDor.TVariableType.VAR_FLOAT)
+			if(pInfo.VariableType == BelneDor.TVariableType.VARIABLETYPE_DEFAULT)
 				return;
 
 			// Get Resource of Control
@@ -505,7 +505,7 @@ namespace ElteNex
 			BelneDor.ParInfo	pInfo)
 		{
 			if(nCtrlIndex < 0) return;
-			if(pInfo.VariableType == BelneDor.TVariableType.VAR_FLOAT)
+			if(pInfo.VariableType == BelneDor.TVariableType.VARIABLETYPE_DEFAULT)
 				return;
 
 			// Get Resource of Control
@@ -640,11 +640,11 @@ namespace ElteNex
 			// Display parameter renew
 			if(observeItem == 1 || observeItem == 10)
 			{
-				if(varInfo.VariableType == TVariableType.VAR_FLOAT)
+				if(varInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{  
 					DisplayValueByIndex(nCtrlIndex, varInfo);
 				}
-				else if(varInfo.VariableType == TVariableType.VAR_ENUM)
+				else if(varInfo.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 				{
 					// In status mode, the enum text is written first and DisplayStatusEnumByIndex
 					// then reads it back for the tooltip, so these two calls must stay in this
@@ -659,7 +659,7 @@ namespace ElteNex
 			// Units renewal
 			else if(observeItem == 3)
 			{
-				if(varInfo.VariableType == TVariableType.VAR_FLOAT)
+				if(varInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
 					DisplayValueByIndex(nCtrlIndex, varInfo);
 				}
