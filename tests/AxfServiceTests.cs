@@ -33,19 +33,9 @@ trans1_test80 = 0x1234
 		[Fact]
 		public void StartAsksForThePasswordAndCancelHidesThePage()
 		{
-			bool asked = false;
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
+			bool asked;
+			using (var host = HostedModule<ModAXFService>.StartAndCancelPassword("__DDC__FDTUserLevel = 2\nphys_tag_desc = FT-101 ; 3\n", out asked))
 			{
-				Form dialog = Application.OpenForms.OfType<baseServicePassword>().FirstOrDefault();
-				if (dialog == null) return;
-				asked = true;
-				dialog.DialogResult = DialogResult.Cancel;
-			};
-			timer.Start();
-			using (var host = new HostedModule<ModAXFService>("__DDC__FDTUserLevel = 2\nphys_tag_desc = FT-101 ; 3\n"))
-			{
-				timer.Stop();
 				Assert.True(asked);
 				Assert.False(host.Module.Controls["ctlAXFService"].Visible);
 				Assert.Empty(host.Manager.Written);

@@ -63,12 +63,10 @@ namespace Tests
 		[Fact]
 		public void CancelOnThePasswordHidesThePageAndUploadsNothing()
 		{
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) => { Form dialog = Application.OpenForms.OfType<baseServicePassword>().FirstOrDefault(); if (dialog != null) dialog.DialogResult = DialogResult.Cancel; };
-			timer.Start();
-			using (var host = new HostedModule<modEJXEJANEXTService1>("__DDC__FDTUserLevel = 2\nphys_tag_desc = PT-101 ; 3\n" + Device))
+			bool asked;
+			using (var host = HostedModule<modEJXEJANEXTService1>.StartAndCancelPassword("__DDC__FDTUserLevel = 2\nphys_tag_desc = PT-101 ; 3\n" + Device, out asked))
 			{
-				timer.Stop();
+				Assert.True(asked);
 				Assert.False(host.Module.Controls["ctlEJXEJANEXTService1"].Visible);
 				Assert.Empty(host.Manager.Written);
 			}

@@ -81,19 +81,9 @@ phys_tag_desc = PT-201
 		[Fact]
 		public void StartAsksForThePasswordAndCancelHidesThePage()
 		{
-			bool asked = false;
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
+			bool asked;
+			using (var host = HostedModule<modEJXEJANEXTService2>.StartAndCancelPassword("__DDC__FDTUserLevel = 2\nphys_tag_desc = PT-201 ; 3\n", out asked))
 			{
-				Form dialog = Application.OpenForms.OfType<baseServicePassword>().FirstOrDefault();
-				if (dialog == null) return;
-				asked = true;
-				dialog.DialogResult = DialogResult.Cancel;
-			};
-			timer.Start();
-			using (var host = new HostedModule<modEJXEJANEXTService2>("__DDC__FDTUserLevel = 2\nphys_tag_desc = PT-201 ; 3\n"))
-			{
-				timer.Stop();
 				Assert.True(asked);
 				Assert.False(host.Module.Controls["ctlEJAService"].Visible);
 				Assert.Empty(host.Manager.Written);

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using SDKTYPELIBLib;
 using SdkHost;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Tests
 {
@@ -53,6 +54,28 @@ namespace Tests
 			Form = new HostForm(Module, Manager);
 			Form.Show();
 			TestManager.Pump(() => SdkHost.SdkManager.Pending == 0);
+		}
+
+		/// <summary>
+		/// Starts the module while a timer answers the service password dialog with Cancel;
+		/// asked tells whether the dialog appeared.
+		/// </summary>
+		public static HostedModule<T> StartAndCancelPassword(string deviceText, out bool asked)
+		{
+			bool shown = false;
+			var timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				Form dialog = Application.OpenForms.OfType<ModuleBaseActiveX.baseServicePassword>().FirstOrDefault();
+				if (dialog == null) return;
+				shown = true;
+				dialog.DialogResult = DialogResult.Cancel;
+			};
+			timer.Start();
+			var host = new HostedModule<T>(deviceText);
+			timer.Stop();
+			asked = shown;
+			return host;
 		}
 
 		public C Find<C>(string name) where C : Control
