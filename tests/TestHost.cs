@@ -63,7 +63,7 @@ namespace Tests
 		public static HostedModule<T> StartAndCancelPassword(string deviceText, out bool asked)
 		{
 			bool shown = false;
-			var timer = new Timer { Interval = 50 };
+			var timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
 			{
 				Form dialog = Application.OpenForms.OfType<ModuleBaseActiveX.baseServicePassword>().FirstOrDefault();
