@@ -187,8 +187,15 @@ trans1_tab_y_value = 0
 			{
 				host.Find<Button>("ctrlButton1").PerformClick();
 				TestManager.Pump(() => SdkHost.SdkManager.Pending == 0);
-				// The stand-in device never sends the echo that enables Refresh, so its handler is called.
-				Call(host, "ctrlButton2_Click", host.Find<Control>("ctrlButton2"), EventArgs.Empty);
+				Assert.False(host.Find<Control>("ctrlButton2").Enabled);
+				// The stand-in device only echoes the entries written; a device ends a download by
+				// reporting entry 2 and then 1 twice, which enables Refresh.
+				var entry = host.Manager.GetObjectID(SDKTYPELIBLib.enumSDKAccessType.SDKACCESS_DIRECT, "trans1_tab_entry");
+				foreach (byte reported in new byte[] { 2, 1, 1 })
+					host.Manager.WriteValue(entry, "", reported);
+				Assert.True(TestManager.Pump(() => host.Find<Control>("ctrlButton2").Enabled));
+				Assert.Equal("Finish downloading. Push Refresh button.", host.Find<Label>("lblAL60").Text);
+				host.Find<Button>("ctrlButton2").PerformClick();
 				Assert.True(TestManager.Pump(() => host.Find<TextBox>("ctrlTextY4").Text == "100.00" && host.Find<TextBox>("ctrlGraph2").Text == "4"));
 				Assert.Equal("30.00", host.Find<TextBox>("ctrlTextX2").Text);
 				Assert.Equal("60.00", host.Find<TextBox>("ctrlTextY3").Text);
