@@ -1,5 +1,5 @@
 // Part of the stand-in for the frame application and SDK engine: reads the device file that takes
-// the place of a real device (format in /work/shared/DESIGN.md, "The device file").
+// the place of a real device (format in README.md, "Stand-ins").
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,7 +1,8 @@
 // Part of the stand-in for the frame application and SDK engine: the entry point of the host
 // (SdkHost.exe <ProgId or full type name> <device file>). It finds the module class among the
 // parts beside the exe, docks it in a Form, initializes it and runs the message loop; closing the
-// Form runs QueryDisconnect, lets posted completions finish, then Disconnect.
+// Form runs QueryDisconnect, lets posted completions finish, then Disconnect. Each line
+// `name = value` on standard input is a report of the device (a change it makes by itself).
 using System;
 using System.IO;
 using System.Reflection;
@@ -39,9 +40,35 @@ namespace SdkHost
 			var manager = new SdkManager(device);
 			using (var form = new HostForm((Control)Activator.CreateInstance(moduleType), manager))
 			{
+				var reports = new System.Threading.Thread(() =>
+				{
+					string line;
+					while ((line = Console.In.ReadLine()) != null)
+					{
+						string report = line;
+						try { form.BeginInvoke((Action)(() => Report(manager, report))); }
+						catch (InvalidOperationException) { return; }
+					}
+				}) { IsBackground = true };
+				reports.Start();
 				Application.Run(form);
 			}
 			return 0;
+		}
+
+		/// <summary>A device report: stored and posted to the parameter's value observers as a write is.</summary>
+		private static void Report(SdkManager manager, string line)
+		{
+			try
+			{
+				foreach (var p in DeviceFile.Parse(line, "standard input").Parameters)
+					if (!manager.WriteValue(manager.GetObjectID(enumSDKAccessType.SDKACCESS_DIRECT, p.Name), "report", p.Value))
+						Console.Error.WriteLine("SdkHost: the device file holds no parameter " + p.Name);
+			}
+			catch (FormatException ex)
+			{
+				Console.Error.WriteLine("SdkHost: " + ex.Message);
+			}
 		}
 
 		/// <summary>The module class of the parts beside the exe, by ProgId or full type name.</summary>
