@@ -303,6 +303,7 @@ namespace DTMAxfServicePA
 			panel1.Controls.Add(this.btnCopy);
 			
 			this.Controls.Add(this.panel1);
+			OnCtrl_Resize(this, EventArgs.Empty);
 
 			// Resume Layout
 			this.ResumeLayout ( false );
