@@ -228,9 +228,6 @@ namespace ModuleBaseActiveX
 			// query disconnect on child	
 			if(m_comModuleSDK != null)
 					m_comModuleSDK.QueryDisconnect();
-			m_comModuleSDK = null;
-			m_comModule = null;
-			m_SDKManager = null;
 
 			return SDKTYPELIBLib.enumSDKQueryDisconnectResult.sqrDENY;
 		}
@@ -272,6 +269,9 @@ namespace ModuleBaseActiveX
 
 				if (hObserver==userLevelRefHandle)
 				{
+					// A second queued update finds the observer already detached.
+					if (userLevelAttrObserver==null)
+						return;
 					// int.Parse throws if the value text is not a whole number.
 					userLevel=int.Parse(varNewValue.ToString());
 					userLevelAttrObserver.Disable(hObserver);
