@@ -281,6 +281,8 @@ namespace DTMAxfServicePA
 				}
 			}
 			
+			g.Dispose();
+
 			this.btnCopy = new ModuleControls.SCButton();
 			this.btnCopy.Active = true;
 			this.btnCopy.ButtonStyle = ModuleControls.SCButton.ButtonStyles.RoundEdges;
@@ -323,9 +325,10 @@ namespace DTMAxfServicePA
 		/// </summary>
 		protected string GetWriteMenu(Control sender)
 		{
-			foreach (BelneDor.ObmeniaGroup p in (ArrayList) m_ObmeniaAreaDesc)
+			foreach (object item in (ArrayList) m_ObmeniaAreaDesc)
 			{
-				if (p.Name == sender.Parent.Name)
+				BelneDor.ObmeniaGroup p = item as BelneDor.ObmeniaGroup;
+				if (p != null && p.Name == sender.Parent.Name)
 				{
 					return p.WriteMenu;
 				}
