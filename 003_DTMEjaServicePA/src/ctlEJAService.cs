@@ -116,8 +116,8 @@ namespace DTMEjaServicePA
 				}
 			}
 
-			// The references are released even when disposing is false. The reader's event
-			// subscriptions made in Initialize are not removed here.
+			// The references are released even when disposing is false, and the reader's event
+			// subscriptions made in Initialize are removed.
 			if (m_parList != null)
 			{
 				m_parList = null;
@@ -125,6 +125,8 @@ namespace DTMEjaServicePA
 
 			if (m_deviceReader != null)
 			{
+				m_deviceReader.commStateChange -= new OnCommStateChange(btnEnable_Disable);
+				m_deviceReader.updateParam -= new OnUpdateParam (this.ParamUpdateHandler);
 				m_deviceReader = null;
 			}
 
@@ -1368,11 +1370,13 @@ namespace DTMEjaServicePA
 		{
 			Label cell1;
 			cell1 = (Label) scListView1.GetEmbeddedControl(col, row);
+			if (cell1.Image != null)
+				cell1.Image.Dispose();
 
 			if (state)
 			{
 				// The check image is read from the embedded resource each time a bit is set. Each
-				// call creates a new Bitmap for the cell.
+				// call creates a new Bitmap for the cell and disposes the one it replaces.
 				Bitmap image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("DTMEjaServicePA.check.bmp"));
 				cell1.Image = image;
 				cell1.Text = ""; 
