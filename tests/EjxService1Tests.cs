@@ -155,5 +155,17 @@ namespace Tests
 				Assert.Equal(0x02, host.Manager.Written[Tuple.Create(5, 180)][0]);
 			}
 		}
+
+		[Fact]
+		public void DisconnectAfterAFailedUploadLeavesServiceModeAndFreesTheButtons()
+		{
+			using (var host = Upload(Device.Replace("5 175 1481006E", "# 5 175"), "Transaction failed. Access error: invalid index."))
+			{
+				host.Module.OnConnectionStatusChange("bus", SDKTYPELIBLib.enumSDKConnectionState.csDISCONNECTED);
+				Assert.True(TestManager.Pump(() => SdkHost.SdkManager.Pending == 0 && host.Find<Button>("btnRead").Enabled));
+				Assert.Equal(new byte[] { 0x00, 0x00 }, host.Manager.Written[Tuple.Create(5, 177)]);
+				Assert.Equal("", host.Find<RichTextBox>("rTxtMessage").Text);
+			}
+		}
 	}
 }

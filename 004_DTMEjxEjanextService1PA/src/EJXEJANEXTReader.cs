@@ -229,6 +229,9 @@ namespace DTMEjxEjanextService1PA
 
         public void OnRead_Click()
         {
+			// A read or exit that is still running keeps its step pointer and byte order.
+			if (_state != EnumServiceState.SVCSTATE_IDLE)
+				return;
 			// Set before the request goes out, so that closing during or after this read still
 			// leaves service mode.
 			_bExitServiceRequired = true;
@@ -818,6 +821,8 @@ namespace DTMEjxEjanextService1PA
 		/// </summary>
 		public void OnExitService_Click()
 		{
+			if (_state != EnumServiceState.SVCSTATE_IDLE)
+				return;
 			m_readPointer = 0;
 
 			m_comModule.ReverseByteOrder = false;
@@ -930,10 +935,11 @@ namespace DTMEjxEjanextService1PA
         {
             // Returns to idle before notifying, so subscribers see the final state and can start a
             // new request.
+            EnumServiceState finished = _state;
             _state = EnumServiceState.SVCSTATE_IDLE;
-            // The report is built only when the read finished without error. After a failed read,
-            // rTextString keeps its previous content.
-            if (errorType == 0)
+            // The report is built only when a read finished without error. After a failed read or
+            // an exit, rTextString keeps its previous content.
+            if (errorType == 0 && finished == EnumServiceState.SVCSTATE_READ_PARAM)
             {
                 PrepareDecodeStruct();
                 DisplayService1Info();
