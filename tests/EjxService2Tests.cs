@@ -124,6 +124,25 @@ phys_tag_desc = PT-201
 		}
 
 		[Fact]
+		public void AMemoryReadWithABadAddressOrLengthSendsNothingAndReadGeneralStillReadsTheDevice()
+		{
+			using (var host = Start())
+			{
+				host.Find<TextBox>("textBox33").Text = "40200G";
+				host.Find<TextBox>("textBox34").Text = "2";
+				host.Find<Button>("btnRead4ReadMemory").PerformClick();
+				host.Find<TextBox>("textBox33").Text = "402000";
+				host.Find<TextBox>("textBox34").Text = "";
+				host.Find<Button>("btnRead4ReadMemory").PerformClick();
+				Assert.Empty(host.Manager.Written);
+				Assert.Equal("Input string was not in a correct format.", host.Find<StatusBar>("statusBar").Text);
+
+				Click(host, "btnReadGeneral");
+				Assert.Equal("3.12", Box(host, 0));
+			}
+		}
+
+		[Fact]
 		public void ClearResetsTheRecoverCountAndShowsTheDeviceAnswer()
 		{
 			using (var host = Start())

@@ -233,6 +233,8 @@ namespace DTMEjxEjanextService2PA
 
         public void OnRead_Click()
         {
+            if (_state != EnumServiceState.SVCSTATE_IDLE)
+                return;
             _bExitServiceRequired = true;
 
             m_readPointer = 0;
@@ -246,14 +248,15 @@ namespace DTMEjxEjanextService2PA
         /// </summary>
         public void OnRead_Click4ReadMemory(string addr, byte len)
         {
-            isReadMemoryNow = true;
-
+            if (_state != EnumServiceState.SVCSTATE_IDLE)
+                return;
             // Value is copied from EditValue as well, so the address and length the user typed are
             // what the request carries.
             pInfoAddr.EditValue = int.Parse(addr, System.Globalization.NumberStyles.HexNumber);
             pInfoLen.EditValue = (byte)len;
             pInfoAddr.Value = pInfoAddr.EditValue;
             pInfoLen.Value = pInfoLen.EditValue;
+            isReadMemoryNow = true;
 
             // Marks that the device was put into service mode, so closing the tool sends the exit
             // command.
@@ -265,6 +268,8 @@ namespace DTMEjxEjanextService2PA
         }
         public void OnRead_Click4ReadGeneral()
         {
+            if (_state != EnumServiceState.SVCSTATE_IDLE)
+                return;
             isGeneralReadNow = true;
 
             _bExitServiceRequired = true;
@@ -276,6 +281,8 @@ namespace DTMEjxEjanextService2PA
 
         public void OnRead_Click4Clear()
         {
+            if (_state != EnumServiceState.SVCSTATE_IDLE)
+                return;
             isClearRecoverCountNow = true;
             _bExitServiceRequired = true;
 
@@ -862,6 +869,8 @@ namespace DTMEjxEjanextService2PA
 
         public void OnExitService_Click()
         {
+            if (_state != EnumServiceState.SVCSTATE_IDLE)
+                return;
             m_readPointer = 0;
             m_comModule.ReverseByteOrder = false;
             ReadRequest(EnumServiceState.SVCSTATE_EXIT_SERVICE);
@@ -978,10 +987,9 @@ namespace DTMEjxEjanextService2PA
                     }
                     else
                     {
-                        // The full read covers entries up to index 35, which takes in the
-                        // recover_count row. Only the read_memory_data row, used for user memory
-                        // reads, is left out.
-                        finished = ReadMemoryNext(NUM_OF_PAIR_STRUCTS - 1);
+                        // The full read covers entries up to index 34, the recover_count row.
+                        // Only the read_memory_data row, used for user memory reads, is left out.
+                        finished = ReadMemoryNext(NUM_OF_PAIR_STRUCTS - 2);
                     }
                     break;
                 case EnumServiceState.SVCSTATE_EXIT_SERVICE:
@@ -997,7 +1005,7 @@ namespace DTMEjxEjanextService2PA
         protected void ReadRequest(EnumServiceState s)
         {
             // Only one operation runs at a time. A request made while another is active is dropped
-            // without notice. The flags set by the OnRead_Click methods are still left set.
+            // without notice; the OnRead_Click methods return before setting their flags.
             if (_state != EnumServiceState.SVCSTATE_IDLE)
                 // 前のオペレーションが終わっていないなら、実行しない
                 return;

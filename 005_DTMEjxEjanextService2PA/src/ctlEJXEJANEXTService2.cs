@@ -626,10 +626,9 @@ namespace DTMEjxEjanextService2PA
             if(pInfo.NameID == "read_memory_data" && m_deviceReader.isReadMemoryNow == true)    // for ReadMemory event
             {
                 uint outputData = 0;
-                // The length box is parsed again when the data arrives, not taken from the
-                // request, so editing it between Read and the reply changes how the value is cut.
-                // A non-numeric or over-255 entry throws here.
-                byte length = byte.Parse(textBoxes[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].Text); 
+                // The length is the one the request carried (the reader sets it as the byte
+                // length), so editing the box before the reply changes nothing.
+                byte length = (byte)pInfo.ByteLength; 
                 // A zero value is tested through its text form, so it is shown as zero padded to
                 // the requested width without being cast to uint.
                 if (((object)pInfo.Value).ToString() == "0")
@@ -945,12 +944,19 @@ namespace DTMEjxEjanextService2PA
 
         private void btnRead4ReadMemory_Click(object sender, System.EventArgs e)
         {
-            // byte.Parse throws on an empty or non-numeric length before any request is sent; the
-            // 1 to 4 range shown in the label is not enforced here.
+            // An empty or non-numeric length, or an address that is not hex, sends no request and
+            // is reported in the status bar; the 1 to 4 range shown in the label is not enforced here.
             if (m_deviceReader != null)
             {
-                m_deviceReader.OnRead_Click4ReadMemory(  textBoxes[(int)GUI_INDEX.GUI4READMEMORY_ADDRESS].Text, 
-                                                         byte.Parse(textBoxes[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].Text));
+                try
+                {
+                    m_deviceReader.OnRead_Click4ReadMemory(  textBoxes[(int)GUI_INDEX.GUI4READMEMORY_ADDRESS].Text, 
+                                                             byte.Parse(textBoxes[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].Text));
+                }
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                {
+                    m_modParent.StatusUpdateHandler(this, new ReaderEventArgs(ex.Message));
+                }
             }
 
         }
@@ -979,20 +985,24 @@ namespace DTMEjxEjanextService2PA
             //点滅防止のためにコマンド送信操作はしない。　→代わりにPrintボタンを無効化。
             BtnEnable(false);
 
-            // On this early return the buttons stay disabled, since the re-enable at the end is
-            // skipped.
-            if (m_parList == null){  return;  }
+            // The buttons are enabled again on every way out, the early return and a failed save
+            // included.
+            try
+            {
+                if (m_parList == null){  return;  }
 
-            string printStr = string.Empty;
+                string printStr = string.Empty;
 
-            CreateTextData(ref printStr);
+                CreateTextData(ref printStr);
 
-            ServiceCommonUtils.FileWriter fw = new ServiceCommonUtils.FileWriter();
-            //CSVを保存
-            fw.SaveToCSVFile(printStr);
-
-            // An exception in the save skips this line and leaves the buttons disabled.
-            BtnEnable(true);
+                ServiceCommonUtils.FileWriter fw = new ServiceCommonUtils.FileWriter();
+                //CSVを保存
+                fw.SaveToCSVFile(printStr);
+            }
+            finally
+            {
+                BtnEnable(true);
+            }
         }
 
         private void BtnEnable(bool isOK)
@@ -1065,9 +1075,7 @@ namespace DTMEjxEjanextService2PA
                         printStr += string.Format("{0}------------ Auto Recover Count ----------------------------------------{0}", Environment.NewLine);
                     }
 
-                    // The value is joined into the format string, so a value containing braces
-                    // would be read as a placeholder.
-                    printStr += string.Format("{0,-15:s}\t, " + outputString4Value(parInfo) + "\r\n", parInfo.Label);
+                    printStr += string.Format("{0,-15:s}\t, {1}\r\n", parInfo.Label, outputString4Value(parInfo));
                 }
             }
         }
