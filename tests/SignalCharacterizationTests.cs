@@ -177,6 +177,24 @@ trans1_tab_y_value = 0
 				Assert.Equal("Please change target mode to O/S.", host.Find<Label>("lblAL60").Text);
 				Assert.Equal("0", host.Manager.Device.GetParameter("trans1_tab_op_code").Value);
 				Assert.Equal("50.00", host.Find<TextBox>("ctrlTextX2").Text);
+
+				host.Manager.WriteValue(host.Manager.GetObjectID(SDKTYPELIBLib.enumSDKAccessType.SDKACCESS_DIRECT, "trans1_table_value_x_2"), "", "0.75");
+				Assert.True(TestManager.Pump(() => host.Find<TextBox>("ctrlTextX2").Text == "75.00"));
+			}
+		}
+
+		[Theory]
+		[InlineData("ctrlTextX2", "150")]
+		[InlineData("ctrlGraph2", "")]
+		public void DownloadWithAnInvalidCountOrCellIsRefused(string box, string text)
+		{
+			using (var host = Open())
+			{
+				Type(host, box, text);
+				host.Find<Button>("ctrlButton1").PerformClick();
+				TestManager.Pump(() => SdkHost.SdkManager.Pending == 0);
+				Assert.Equal("Entry is out of range.", host.Find<Label>("lblAL60").Text);
+				Assert.Equal("0", host.Manager.Device.GetParameter("trans1_tab_op_code").Value);
 			}
 		}
 

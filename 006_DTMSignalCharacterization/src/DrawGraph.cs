@@ -223,6 +223,12 @@ namespace DTMSignalCharacterization
                 components.Dispose();
             }
             base.Dispose(disposing);
+            // The state images and tool tips made in the constructor go with the page.
+            if (disposing)
+            {
+                imgEdit?.Dispose(); imgValid?.Dispose(); imgToBeWritten?.Dispose(); imgError?.Dispose(); imgInvalid?.Dispose();
+                tooltip?.Dispose(); tooltip4Numof?.Dispose();
+            }
         }
 
         private void InitializeComponent()
@@ -649,7 +655,10 @@ namespace DTMSignalCharacterization
                         if (0 <= float.Parse(ctrlTextY[i].Text) && float.Parse(ctrlTextY[i].Text) <= 100)
                         {
                             devY = (int)(decimal.Parse(ctrlTextY[i].Text));
-                            isFine4XY = true;
+                        }
+                        else
+                        {
+                            isFine4XY = false;
                         }
                     }
 
@@ -1181,11 +1190,11 @@ namespace DTMSignalCharacterization
                     if (parInfo != null)
                     {
                         parInfo.Status &= (~BelneDor.TStatusType.PS_INVALID);
-                        // The edit mark is dropped when the typed value and the stored value print
-                        // the same to two decimals.
+                        // The edit mark is dropped when the typed percent and the stored fraction, as a
+                        // percent, print the same to two decimals.
                         string disp_format = ":0.00";
                         string tempStr = String.Format("{0" + disp_format + "}", InputtedVal);
-                        string tempStr1 = String.Format("{0" + disp_format + "}", parInfo.Value);
+                        string tempStr1 = String.Format("{0" + disp_format + "}", parInfo.Value is float ? (float)parInfo.Value * 100 : parInfo.Value);
                         if (tempStr1 == tempStr)
                         {
                             parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
@@ -1661,6 +1670,17 @@ namespace DTMSignalCharacterization
 
         private void ctrlButton1_Click(object sender, EventArgs e)
         {
+            // A count or cell still marked invalid (blank, not a number or out of range) is not
+            // downloaded.
+            foreach (BelneDor.ActXItemEntry ae in m_ActXItemList)
+            {
+                if ((((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID).Status & BelneDor.TStatusType.PS_INVALID) != 0)
+                {
+                    this.lblAL60.Text = "Entry is out of range.";
+                    this.lblAL60.Visible = true;
+                    return;
+                }
+            }
             int nErrObj;
             nErrObj = isOK4Write();
             switch (nErrObj)
@@ -1692,6 +1712,7 @@ namespace DTMSignalCharacterization
             if (this.isAutoModeInitial == true)
             {
                 this.isDownloading = false;
+                this.isDownloadingSequenceNow = false;
                 this.isAutoModeInitial = false;
                 this.lblAL60.Text = "Please change target mode to O/S.";
                 return;
