@@ -58,13 +58,15 @@ namespace Tests
 		[Fact]
 		public void ReadPassDecodesRegistersIntoParameters()
 		{
-			var manager = new TestManager("5 10 : 01 02 00 01 00 02 41 42 43 00 3F C0 00 00\n5 11 : 34 12 00\n");
+			var manager = new TestManager("5 10 : 01 02 00 01 00 02 41 42 43 00 3F C0 00 00\n5 11 : 34 12 00\n5 12 : FF FF FF FE 80 00 00 00 00 01 00 00 00 05\n");
 			StepReader reader = Join(manager);
 			ParInfo u16 = Par("u16", TValueType.VALTYPE_UINT16, 2), u32 = Par("u32", TValueType.VALTYPE_UINT32, 4);
 			ParInfo str = Par("str", TValueType.VALTYPE_STRING, 4), flt = Par("flt", TValueType.VALTYPE_SINGLE, 4);
 			ParInfo rev = Par("rev", TValueType.VALTYPE_UINT16, 2);
+			ParInfo i32 = Par("i32", TValueType.VALTYPE_INT32, 4), i16 = Par("i16", TValueType.VALTYPE_INT16, 2), i64 = Par("i64", TValueType.VALTYPE_INT64, 8);
 			reader.Steps.Add(Tuple.Create(Read(5, 10), new ArrayList(), new ArrayList { u16, u32, str, flt }, false));
 			reader.Steps.Add(Tuple.Create(Read(5, 11), new ArrayList(), new ArrayList { rev }, true));
+			reader.Steps.Add(Tuple.Create(Read(5, 12), new ArrayList(), new ArrayList { i32, i16, i64 }, false));
 
 			reader.ReadParamFromDevice();
 
@@ -75,6 +77,9 @@ namespace Tests
 			Assert.Equal("ABC", str.Value);
 			Assert.Equal(1.5f, flt.Value);
 			Assert.Equal((ushort)0x1234, rev.Value);
+			Assert.Equal(-2, i32.Value);
+			Assert.Equal((short)-32768, i16.Value);
+			Assert.Equal(0x100000005L, i64.Value);
 			Assert.Equal((TStatusType)0, u16.Status & TStatusType.PS_UNINITIALIZED);
 			Assert.False(reader.IsBusy());
 		}

@@ -261,7 +261,6 @@ namespace BelneDor
 					}
 				}
 
-				m_valueRange.Clear();
 				m_valueRange = rhs;
 			}
 		}

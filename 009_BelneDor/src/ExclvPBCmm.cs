@@ -261,9 +261,18 @@ namespace BelneDor
 						pInfo.Value = (UInt64)(((UInt64)byteArray[byteCounter+6]<<48) + ((UInt64)byteArray[byteCounter+5]<<40) + ((UInt64)byteArray[byteCounter+4]<<32)+ ((UInt64)byteArray[byteCounter+3]<<24) + ((UInt64)byteArray[byteCounter+2]<<16) + ((UInt64)byteArray[byteCounter+1]<<8) + byteArray[byteCounter]);
 						break;
 					case TValueType.VALTYPE_UINT32:
-						// UINT32 and UINT16 are read most significant first, for example bytes 01
-						// 02 give 258.
+						// Integers are read most significant first, for example bytes 01 02 give
+						// 258.
 						pInfo.Value = (UInt32)((byteArray[byteCounter]<<24) + (byteArray[byteCounter+1]<<16) + (byteArray[byteCounter+2]<<8) + byteArray[byteCounter+3]);
+						break;
+					case TValueType.VALTYPE_INT32:
+						pInfo.Value = (int)((byteArray[byteCounter]<<24) + (byteArray[byteCounter+1]<<16) + (byteArray[byteCounter+2]<<8) + byteArray[byteCounter+3]);
+						break;
+					case TValueType.VALTYPE_INT16:
+						pInfo.Value = (short)((byteArray[byteCounter]<<8) + byteArray[byteCounter+1]);
+						break;
+					case TValueType.VALTYPE_INT64:
+						pInfo.Value = (Int64)(((UInt64)byteArray[byteCounter]<<56) + ((UInt64)byteArray[byteCounter+1]<<48) + ((UInt64)byteArray[byteCounter+2]<<40) + ((UInt64)byteArray[byteCounter+3]<<32) + ((UInt64)byteArray[byteCounter+4]<<24) + ((UInt64)byteArray[byteCounter+5]<<16) + ((UInt64)byteArray[byteCounter+6]<<8) + byteArray[byteCounter+7]);
 						break;
 					case TValueType.VALTYPE_SINGLE:
 						pInfo.Value = (float)DTMDataConverter.ByteArrayToFloat(byteArray, byteCounter);

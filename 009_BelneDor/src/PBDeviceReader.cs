@@ -293,8 +293,8 @@ namespace BelneDor
             }
             catch(Exception)
             {
-                // A -1 return is seen as a broken connection on the write path, but it reaches the
-                // default error decoding on the read path.
+                // -1 is RES_COMM_BROKEN, which both the read and the write path report as a broken
+                // connection.
                 return -1;
             }
 

@@ -296,7 +296,7 @@ namespace BelneDor
 		/// <summary>
 		/// Print name, value, ... of this parameter for debugging purpose
 		/// </summary>
-		public String ToString()
+		public override String ToString()
 		{
 			String stringBuilder = "";
 
