@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -78,6 +79,19 @@ tb_diag_ext = 0x02
 		}
 
 		[Fact]
+		public void LayingTheListOutAgainKeepsEachRowInItsGroup()
+		{
+			using (var host = new HostedModule<modDeviceStatus>(Plain))
+			{
+				var mode = host.Find<TextBox>("txtactual_mode");
+				Point before = mode.Location;
+				host.Find<ctlParameterView>("ctlParameterView1").ReOrganizeViewList();
+				Assert.Equal(before, mode.Location);
+				Assert.True(mode.Bottom <= mode.Parent.Height);
+			}
+		}
+
+		[Fact]
 		public void IndicatorFollowsTheDiagnosisBitsAsTheyChange()
 		{
 			using (var host = new HostedModule<modDeviceStatus>(Plain))
@@ -145,6 +159,19 @@ tb_diag_ext = 0x02
 					Assert.Equal(0, sensor.ImageIndex);
 				}
 				Assert.Equal(new HashSet<int> { 1, 2 }, frames);
+			}
+		}
+
+		[Fact]
+		public void TheStatusModelSetsThePageUpOnce()
+		{
+			using (var host = new HostedModule<modDeviceStatus>(Plain))
+			{
+				Write(host, "phys_cond_status_diag", "0");
+				var indicator = Field<CheckErrorWarning>(host.Module, "checkErrorWarning1");
+				var handler = (Delegate)typeof(CheckErrorWarning).GetField("checkErrorWarningHandler", Private).GetValue(indicator);
+				Assert.Single(handler.GetInvocationList());
+				Assert.Single(host.Module.Controls.Find("txtpv_value", true));
 			}
 		}
 

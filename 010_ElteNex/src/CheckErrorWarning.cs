@@ -350,17 +350,19 @@ namespace ElteNex
             switch (status)
             {
                 case "Normal":
+                    lblNormalState.Image?.Dispose();
                     lblNormalState.Image = ((System.Drawing.Image)(bm));
                     Image1 = lblNormalState.Image;
 
                     // The passed bitmap is copied and the copy is tinted, so the caller's bm keeps
-                    // its white pixels.
+                    // its white pixels. The tinted copy shown before is disposed first.
                     Bitmap bc = new Bitmap(Image1);
                     TrasparentImage(ref bc);
 
                     lblNormalState.Image = ((System.Drawing.Image)(bc));
                     break;
                 case "Warning":
+                    lblWarningState.Image?.Dispose();
                     lblWarningState.Image = ((System.Drawing.Image)(bm));
                     Image1 = lblWarningState.Image;
 
@@ -370,6 +372,7 @@ namespace ElteNex
                     lblWarningState.Image = ((System.Drawing.Image)(bc));
                     break;
                 case "Error":
+                    lblErrorState.Image?.Dispose();
                     lblErrorState.Image = ((System.Drawing.Image)(bm));
                     Image1 = lblErrorState.Image;
 

@@ -889,14 +889,18 @@ namespace ElteNex
 							backColor = System.Drawing.Color.FromArgb(64,255,0,0);
 						if (nodeColor == System.Drawing.Color.Yellow)
 							backColor = System.Drawing.Color.FromArgb(64,237,237,0);
+						using (System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(backColor),
+							nodeBrush = new System.Drawing.SolidBrush(nodeColor))
+						{
                         g.FillRectangle(
-							new System.Drawing.SolidBrush(backColor),
+							backBrush,
 							node.Bounds.X, node.Bounds.Y,
 							node.Bounds.Width, node.Bounds.Height);
                         g.FillRectangle(
-							new System.Drawing.SolidBrush(nodeColor),
+							nodeBrush,
 							node.Bounds.X+node.Bounds.Width, node.Bounds.Y,
 							this.Width, node.Bounds.Height);
+						}
 					}
 				}
 			}

@@ -71,16 +71,15 @@ namespace ElteNex
         {
             ParInfo parInfo = new ParInfo();
 
-            Debug.Listeners.Add(new TextWriterTraceListener(Console.Out));
-
             // Only item 1 carries the status-model parameter; an empty label means no model is
-            // reported yet, so nothing is set up.
+            // reported yet, so nothing is set up. Once a model has been seen, later reports are
+            // ignored.
             if (observeItem == 1)
             {
 
                         parInfo = (ParInfo)varNewValue;
 
-                        if (parInfo.Label == "")
+                        if (parInfo.Label == "" || isOK)
                         {
                             return;
                         }
@@ -94,10 +93,11 @@ namespace ElteNex
                         }
 
             }
-            // isOK is never cleared, so after a model has been seen, calls for any observeItem run
-            // the setup below as well.
-            if (isOK)
+            // The setup runs once, on the report that first sets isOK.
+            if (isOK && observeItem == 1)
             {
+                Debug.Listeners.Add(new TextWriterTraceListener(Console.Out));
+
                 System.Collections.ArrayList xmlPathList = new System.Collections.ArrayList();
 
                 if (isNE107)

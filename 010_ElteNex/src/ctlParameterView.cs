@@ -190,6 +190,7 @@ namespace ElteNex
 			Graphics gr = Graphics.FromHwnd(this.Handle);
 			m_DpiX = gr.DpiX;		// display dpi X
 			m_DpiY = gr.DpiY;		// display dpi Y
+			gr.Dispose();
 
 			// All slots start empty, so a status control that has had no update shows an empty
 			// tooltip.
@@ -199,7 +200,7 @@ namespace ElteNex
 
 			if(isNE107){		// 計器状態情報にも対応できるようにup
 				modifyContentsPosition4NE107(isNE107);
-				statusIconList = new ImageList();
+				statusIconList = new ImageList(components);
 				// Icons are scaled to 32x32 and added in a fixed order: good, failure, check,
 				// maintenance, out of specification. GetStatusIconFromValue reads them by index.
 				statusIconList.ImageSize = new Size(CONST_STATUS_HEIGHT_WIDTH, CONST_STATUS_HEIGHT_WIDTH);
@@ -683,13 +684,15 @@ namespace ElteNex
 			BelneDor.ActXItemEntry  aResource = null;
 			int nCtrlIndex = 0;
 
-			// Reads entry 0 without a count check, so this throws when the list is empty. All
-			// later rows are placed starting from the first entry's Y positions.
+			// Reads entry 0 without a count check, so this throws when the list is empty. Each
+			// group box lays out its own rows from its top, where Initialize put the first label
+			// (25), with the value row one label row lower.
 			aResource = (BelneDor.ActXItemEntry)m_ActXItemList[0];
 
 			BelneDor.ParInfo varInfo;
-			int yLabel = aResource.LabelResID.Location.Y;
-			int yValue = aResource.ValResID.Location.Y;
+			int yLabel = 25;
+			int yValue = yLabel + CONST_NARROW_SEPERATOR + CONST_CONTL_HEIGHT;
+			Control group = aResource.LabelResID.Parent;
 			
 			groupBox1.SuspendLayout();
 
@@ -697,13 +700,20 @@ namespace ElteNex
 			{
 				// item rearrangement
 				aResource = (BelneDor.ActXItemEntry)m_ActXItemList[j];
+				if(aResource.LabelResID.Parent != group){
+					group = aResource.LabelResID.Parent;
+					yLabel = 25;
+					yValue = yLabel + CONST_NARROW_SEPERATOR + CONST_CONTL_HEIGHT;
+				}
 				// Needs m_ParCollection. After Disconnect or Dispose sets it to null, this call
 				// throws.
 				varInfo = m_ParCollection.GetItemByID(aResource.NameID);
 				if(varInfo.Validity)
 				{
 
-					if(HasString(aResource.NameID, "status")){
+					// Status items exist only in the NE107 layout; elsewhere an ID with "status" is
+					// an ordinary row, as Initialize built it.
+					if(isNE107 && HasString(aResource.NameID, "status")){
 						// Status items are moved above the current row, by the icon height plus
 						// the spacing, and are not counted in the yLabel/yValue steps. Only valid
 						// items advance the rows, so hidden items close up the gap.
