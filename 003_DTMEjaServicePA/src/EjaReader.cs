@@ -183,6 +183,8 @@ namespace DTMEjaServicePA
         /// </summary>
         public void OnRead_Click()
         { //called when 'read all' button is pressed
+            // A sequence that is still running keeps its step pointer and byte order.
+            if (_state != EnumServiceState.SVCSTATE_IDLE) return;
             // This flag stays set after the read ends. It is cleared only in OnDTMClosing.
             _bExitServiceRequired = true;
             m_readPointer = 0;
@@ -325,6 +327,7 @@ namespace DTMEjaServicePA
         {
             // Starting from pointer 0 runs the one exit command. Byte order is reset in case an
             // earlier read left it reversed.
+            if (_state != EnumServiceState.SVCSTATE_IDLE) return;
             m_readPointer = 0;
             m_comModule.ReverseByteOrder = false;
             ReadRequest(EnumServiceState.SVCSTATE_EXIT_SERVICE);
