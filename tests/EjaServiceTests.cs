@@ -147,6 +147,7 @@ phys_write_locking = 0
 				Assert.Equal("Transaction failed. Access error: invalid index.", host.Find<StatusBar>("statusBar").Text);
 				Assert.True(host.Find<Button>("btnExit").Enabled && host.Find<Button>("btnPrint").Enabled);
 				Assert.Equal("987.250", host.Find<TextBox>("textBox2").Text);
+				Assert.Equal("---", host.Find<TextBox>("textBox3").Text);
 				Assert.Equal("---", host.Find<TextBox>("textBox4").Text);
 			}
 		}

@@ -196,6 +196,7 @@ phys_tag_desc = PT-201
 					Assert.Contains("------------ Internal Data ----", text);
 					Assert.Contains("\nFc(Hz)         \t, 32.50\r\n", text);
 					Assert.Contains("------------ Auto Recover Count ----", text);
+					Assert.Contains("\nrecover_count  \t, ---\r\n", text);
 				}
 			}
 			finally

@@ -138,6 +138,33 @@ trans1_tab_y_value = 0
 		}
 
 		[Fact]
+		public void LeavingACellCommittedBlankPutsTheBlankBack()
+		{
+			using (var host = Open())
+			{
+				TextBox y3 = host.Find<TextBox>("ctrlTextY3");
+				Type(host, "ctrlTextY3", "");
+				Call(host, "textBox_KeyPress", y3, new KeyPressEventArgs('\r'));
+				Type(host, "ctrlTextY3", "150");
+				Call(host, "TextBox_LostFocus", y3, EventArgs.Empty);
+				Assert.Equal("", y3.Text);
+			}
+		}
+
+		[Fact]
+		public void DownloadWithFewerThanTwoCompleteRowsIsRefused()
+		{
+			using (var host = Open())
+			{
+				Type(host, "ctrlTextY2", "");
+				Type(host, "ctrlTextX3", "");
+				host.Find<Button>("ctrlButton1").PerformClick();
+				Assert.Equal("Entry is lack.", host.Find<Label>("lblAL60").Text);
+				Assert.Equal("0", host.Manager.Device.GetParameter("trans1_tab_op_code").Value);
+			}
+		}
+
+		[Fact]
 		public void DownloadWritesTheTableBetweenOpCodesOneAndThree()
 		{
 			using (var host = Open())
@@ -186,6 +213,7 @@ trans1_tab_y_value = 0
 		[Theory]
 		[InlineData("ctrlTextX2", "150")]
 		[InlineData("ctrlGraph2", "")]
+		[InlineData("ctrlGraph2", "3 ")]
 		public void DownloadWithAnInvalidCountOrCellIsRefused(string box, string text)
 		{
 			using (var host = Open())

@@ -1258,7 +1258,7 @@ namespace DTMEjaServicePA
 
 
 		/// <summary>
-		/// Ignores null and hidden parameters and names with no mapped control. Error records are
+		/// Ignores null, hidden and refused parameters and names with no mapped control. Error records are
 		/// routed to the table. Other values are formatted by type, and any unhandled type shows
 		/// "not found".
 		/// </summary>
@@ -1268,6 +1268,9 @@ namespace DTMEjaServicePA
 			if (pInfo == null)
 				return;
 			if ((pInfo.Status & TStatusType.PS_NOTEXIST) != 0)
+				return;
+			// A value the device refused to send was not read; the box keeps what it showed.
+			if ((pInfo.Status & TStatusType.PS_WRITEERROR) != 0)
 				return;
 
 			int itemIndex = -1;

@@ -1075,7 +1075,8 @@ namespace DTMEjxEjanextService2PA
                         printStr += string.Format("{0}------------ Auto Recover Count ----------------------------------------{0}", Environment.NewLine);
                     }
 
-                    printStr += string.Format("{0,-15:s}\t, {1}\r\n", parInfo.Label, outputString4Value(parInfo));
+                    // A value not read yet is written as the page shows it, "---".
+                    printStr += string.Format("{0,-15:s}\t, {1}\r\n", parInfo.Label, (parInfo.Status & TStatusType.PS_UNINITIALIZED) != 0 ? "---" : outputString4Value(parInfo));
                 }
             }
         }

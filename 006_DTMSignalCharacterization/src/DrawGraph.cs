@@ -1214,8 +1214,8 @@ namespace DTMSignalCharacterization
         }
 
         /// <summary>
-        /// Returns 0 when the table can be written, 100 when fewer than two X or two Y cells are
-        /// filled, or else the index j of the later of two equal X values. Since j is at most 30, a
+        /// Returns 0 when the table can be written, 100 when fewer than two rows have both X and Y
+        /// filled (Download sends only those rows), or else the index j of the later of two equal X values. Since j is at most 30, a
         /// duplicate can never be mistaken for 100.
         /// </summary>
         private int isOK4Write()
@@ -1225,7 +1225,7 @@ namespace DTMSignalCharacterization
             int null_numY = 0;
             for (int i = 0; i < int.Parse(this.ctrlGraph2.Text); i++)
             {
-                if (ctrlTextX[i].Text == "")
+                if (ctrlTextX[i].Text == "" || ctrlTextY[i].Text == "")
                 {
                     null_numX += 1;
                 }
@@ -1511,6 +1511,10 @@ namespace DTMSignalCharacterization
                         DrawGraphic();
                         EnableXYPairForLoop(int.Parse(ae.ValResID.Text));
                     }
+                    else if (parInfo.Type == BelneDor.TValueType.VALTYPE_STRING)
+                    {// a cell committed blank
+                        ae.ValResID.Text = parInfo.Value.ToString();
+                    }
                     return;
                 }
             }
@@ -1641,7 +1645,7 @@ namespace DTMSignalCharacterization
 
             int num_pairs_int = -1;
             try
-            {   num_pairs_int = int.Parse(this.ctrlGraph2.Text);   }
+            {   num_pairs_int = int.Parse(this.ctrlGraph2.Text, System.Globalization.NumberStyles.None);   }
             catch
             {   num_pairs_int = -1; }
             // A point count outside 2..31 is marked invalid and neither re-enables rows nor
