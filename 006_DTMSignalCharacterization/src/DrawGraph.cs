@@ -1215,28 +1215,23 @@ namespace DTMSignalCharacterization
 
         /// <summary>
         /// Returns 0 when the table can be written, 100 when fewer than two rows have both X and Y
-        /// filled (Download sends only those rows), or else the index j of the later of two equal X values. Since j is at most 30, a
-        /// duplicate can never be mistaken for 100.
+        /// filled (Download sends only those rows), or else the index j of the later of two equal X
+        /// values. Since j is at most 30, a duplicate can never be mistaken for 100.
         /// </summary>
         private int isOK4Write()
         {
             int ret = 0; //OK
             int null_numX = 0;
-            int null_numY = 0;
             for (int i = 0; i < int.Parse(this.ctrlGraph2.Text); i++)
             {
                 if (ctrlTextX[i].Text == "" || ctrlTextY[i].Text == "")
                 {
                     null_numX += 1;
                 }
-                if (ctrlTextY[i].Text == "")
-                {
-                    null_numY += 1;
-                }
             }
-            // With 5 rows and 4 blank X cells only one X remains, and a single point can't form a
-            // table.
-            if (int.Parse(this.ctrlGraph2.Text) - null_numX <= 1 || int.Parse(this.ctrlGraph2.Text) - null_numY <= 1)
+            // With 5 rows and 4 of them missing X or Y only one point remains, and a single point
+            // can't form a table.
+            if (int.Parse(this.ctrlGraph2.Text) - null_numX <= 1)
             {
                 ret = 100;
                 return ret;
