@@ -191,8 +191,6 @@ namespace ModuleBaseActiveX
 
 			ActXItemEntry	pActXItem	= (ActXItemEntry)m_ActXItemList[nCtrlIndex];
 			
-			int			nSel;
-			long		lNewVal;
 			object		ret;
 
 			if(pActXItem != null)
@@ -200,11 +198,9 @@ namespace ModuleBaseActiveX
 				try
 				{
 					ComboBox pCombo = (ComboBox)pActXItem.ValResID;
-					nSel = pCombo.SelectedIndex;
 					// An empty selection gives index -1, which lands in the out-of-range catch and
 					// yields null.
-					lNewVal = iEnum.GetValueByIndex (nSel);
-					ret = lNewVal;
+					ret = iEnum.GetValueByIndex (pCombo.SelectedIndex);
 				}
 				catch (ArgumentOutOfRangeException)
 				{
@@ -495,17 +491,17 @@ namespace ModuleBaseActiveX
 					{
 						case TParamStateType.STTYPE_Undefined:
 						case TParamStateType.STTYPE_Red:
-							((PictureBox)pActXItem.StatusResID).Image		= imgUndefined;			//image=undefined
+							pStatus.Image		= imgUndefined;			//image=undefined
 							break;
 						case TParamStateType.STTYPE_Green:
 						case TParamStateType.STTYPE_Yellow:
-							((PictureBox)pActXItem.StatusResID).Image		= imgValid;				//image=model_valid
+							pStatus.Image		= imgValid;				//image=model_valid
 							break;
 						case TParamStateType.STTYPE_Valid1:
-							((PictureBox)pActXItem.StatusResID).Image		= imgToggle1;
+							pStatus.Image		= imgToggle1;
 							break;
 						case TParamStateType.STTYPE_Valid2:
-							((PictureBox)pActXItem.StatusResID).Image		= imgToggle2;
+							pStatus.Image		= imgToggle2;
 							break;
 					}
 
@@ -563,15 +559,15 @@ namespace ModuleBaseActiveX
 
 				// Marks the entry as edited and sets or clears Invalid on every keystroke, so the
 				// icon follows the current text.
-				pInfo.Status		|= (TStatusType)TStatusType.PS_MODIFIED;
+				pInfo.Status		|= TStatusType.PS_MODIFIED;
 
 				if (!bValidNUI)
 				{
-					pInfo.Status	|= (TStatusType)TStatusType.PS_INVALID;		//statusInvalid
+					pInfo.Status	|= TStatusType.PS_INVALID;		//statusInvalid
 				}
 				else
 				{
-					pInfo.Status	&= ~((TStatusType)TStatusType.PS_INVALID);	//statusInvalid
+					pInfo.Status	&= ~(TStatusType.PS_INVALID);	//statusInvalid
 				}
 
 				// Reset so that only the next user keystroke counts as a new edit.
@@ -628,11 +624,11 @@ namespace ModuleBaseActiveX
 				// picking the original entry again clears it.
 				if(pInfo.Value2Int64() != Convert.ToInt64(newval))
 				{
-					pInfo.Status	|= (TStatusType)TStatusType.PS_MODIFIED;
+					pInfo.Status	|= TStatusType.PS_MODIFIED;
 				}
 				else
 				{
-					pInfo.Status	&= ~((TStatusType)TStatusType.PS_MODIFIED);
+					pInfo.Status	&= ~(TStatusType.PS_MODIFIED);
 				}
 
 				DisplayParameterStatusByIndex(nIndex, pInfo);
@@ -678,8 +674,8 @@ namespace ModuleBaseActiveX
 
 				// Leaving a control throws away an uncommitted edit: the flags are cleared and the
 				// stored value is shown again.
-				pParam.Status	&= ~((TStatusType)TStatusType.PS_MODIFIED);
-				pParam.Status	&= ~((TStatusType)TStatusType.PS_INVALID);
+				pParam.Status	&= ~(TStatusType.PS_MODIFIED);
+				pParam.Status	&= ~(TStatusType.PS_INVALID);
 
 				if (pParam.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
@@ -700,7 +696,7 @@ namespace ModuleBaseActiveX
 				return;
 			}
 
-			if (e.KeyChar		== (char)13)	//ENTER_KEY)
+			if (e.KeyChar		== (char)Keys.Enter)
 			{
 				Control			pCtrl		= (Control)sender;
 

@@ -241,7 +241,7 @@ namespace ModuleBaseActiveX
 				objObserver = null;
 				// Setting UserLevel fires userRoleChange, so listeners see the new level only
 				// after the observer has been released.
-				m_UserRole.UserLevel = Int32.Parse(varNewValue.ToString());
+				m_UserRole.UserLevel = userLevel;
 			}
 		}
 		public virtual void CheckButton ()
