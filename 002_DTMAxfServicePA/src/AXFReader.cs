@@ -84,9 +84,7 @@ namespace DTMAxfServicePA
 				bool bFinish = false;
 				ArrayList dataArray = new ArrayList();
 				m_replyPacket = new ArrayList();
-				ParInfo pInfo1 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_STRING);
-				int pointer = m_readPointer;
-				switch (pointer)
+				switch (m_readPointer)
 				{
 				   case 0:
                        pInfoData.EditValue = ENTER_SERVICE_MODE;
@@ -126,8 +124,7 @@ namespace DTMAxfServicePA
 				bool bFinish = false;
 				ArrayList dataArray = new ArrayList();
 				m_replyPacket = new ArrayList();
-				int pointer = m_readPointer;
-				switch (pointer)
+				switch (m_readPointer)
 				{
 				case 0:
 					pInfoData.EditValue = EXIT_SERVICE_MODE;
@@ -143,8 +140,7 @@ namespace DTMAxfServicePA
 
 				if (bFinish == false)
 				{
-					string statusLine = "Exit serivce mode ... ";
-					UpdateStatusEvent(this, new ReaderEventArgs(statusLine));
+					UpdateStatusEvent(this, new ReaderEventArgs("Exit serivce mode ... "));
 				}
 
 				m_readPointer += 1;

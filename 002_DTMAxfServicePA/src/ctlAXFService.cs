@@ -107,7 +107,7 @@ namespace DTMAxfServicePA
 
 			// Only group items become panels; anything else in the area is skipped. Each group is
 			// stacked below the previous one.
-			foreach (object item in (ArrayList)argActXItemList)
+			foreach (object item in argActXItemList)
 			{
 				if (item is BelneDor.ObmeniaGroup) 
 				{
@@ -149,13 +149,13 @@ namespace DTMAxfServicePA
 						lbuf.Location = new System.Drawing.Point(horizonPos, startTop);
 						lbuf.Text = argParList.GetItemByID(entry.ParNameID).Label;
 						System.Drawing.SizeF size = g.MeasureString(lbuf.Text, this.Font);
-						System.Drawing.Size ndefiniteSize = size.ToSize();
+						System.Drawing.Size labelTextSize = size.ToSize();
 
 						// The label width only grows and carries on to later rows and groups: a
 						// 180 px label widens every later label to 180, while earlier rows keep
 						// the narrower width.
-						if (ndefiniteSize.Width > Current_Label_Width)
-							Current_Label_Width = ndefiniteSize.Width;
+						if (labelTextSize.Width > Current_Label_Width)
+							Current_Label_Width = labelTextSize.Width;
 
 						lbuf.Size = new System.Drawing.Size(Current_Label_Width, CONST_CONTL_HEIGHT);
 	                    horizonPos += Current_Label_Width;
@@ -325,7 +325,7 @@ namespace DTMAxfServicePA
 		/// </summary>
 		protected string GetWriteMenu(Control sender)
 		{
-			foreach (object item in (ArrayList) m_ObmeniaAreaDesc)
+			foreach (object item in m_ObmeniaAreaDesc)
 			{
 				BelneDor.ObmeniaGroup p = item as BelneDor.ObmeniaGroup;
 				if (p != null && p.Name == sender.Parent.Name)
@@ -342,8 +342,8 @@ namespace DTMAxfServicePA
 
 		protected override void OnEnter_Press(object sender, KeyPressEventArgs e)
 		{
-			// Only the Enter key (13) triggers a write.
-			if (e.KeyChar != 13) return;
+			// Only the Enter key triggers a write.
+			if (e.KeyChar != (char)Keys.Enter) return;
 
 			if ( m_ActXItemList == null || m_DataSet == null)
 				return;
@@ -464,7 +464,7 @@ namespace DTMAxfServicePA
 				{
 					if (pd.VariableType == BelneDor.TVariableType.VARIABLETYPE_BITENUMERATION)
 					{
-						// vtUnknown values are written as a bit field: the value in hex, then one
+						// Bit-enumeration values are written as a bit field: the value in hex, then one
 						// True/False line for each enum entry, true when its bit is set.
 						cpyString += String.Format("{0,-15:s}\t, 0x{1:X4}\r\n", pd.Label, pd.Value);
 						BelneDor.EnumRange r = pd.EnumRange;
