@@ -207,16 +207,15 @@ namespace DTMEjaServicePA
             if (m_readPointer >= 0 + id2pos && m_readPointer <= 25 + id2pos) //number of tasks - 1
             {
                 int i = (m_readPointer - id2pos) / 2;
-                string strMessage = "Now uploading... " + i + "/12";
-                base.UpdateStatusEvent(this, new ReaderEventArgs(strMessage));
+                base.UpdateStatusEvent(this, new ReaderEventArgs("Now uploading... " + i + "/12"));
             }
             bool isFinished = false;
             ArrayList Args = new ArrayList();
             m_replyPacket = new System.Collections.ArrayList();
 
-            ParInfo pp = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_OBJECT);
-            ParInfo p, p0;
-            int id;
+            ParInfo pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_OBJECT);
+            ParInfo pInfoCounter, pInfoValue;
+            int padIndex;
             switch (m_readPointer)
             {
                 // The first step sends this value with the same command that ExitServiceMode sends
@@ -264,7 +263,7 @@ namespace DTMEjaServicePA
                         Args.Add(pInfoData);
                         // Eight 4-byte placeholder values are appended after address, length and
                         // data, padding the request to a fixed size.
-                        for (id = 0; id < 8; id++)
+                        for (padIndex = 0; padIndex < 8; padIndex++)
                         {
                             ParInfo pInfoDummy = (new ParInfo("default", TStatusType.PS_NOTEXIST | TStatusType.PS_READABLE, TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32));
                             pInfoDummy.ByteLength = 4;
@@ -279,14 +278,14 @@ namespace DTMEjaServicePA
                         // The reply is laid out as address, length, data, the 4-byte value, and 28
                         // bytes that are skipped. The value is written straight into the listed
                         // parameter.
-                        p0 = m_parList.GetItemByID(htParIDLookup[m_readPointer / 2 - 1].Label);
-                        pp = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_OBJECT);
-                        pp.ByteLength = 28;
+                        pInfoValue = m_parList.GetItemByID(htParIDLookup[m_readPointer / 2 - 1].Label);
+                        pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_OBJECT);
+                        pInfoTail.ByteLength = 28;
                         m_replyPacket.Add(pInfoAddr);
                         m_replyPacket.Add(pInfoLen);
                         m_replyPacket.Add(pInfoData);
-                        m_replyPacket.Add(p0);
-                        m_replyPacket.Add(pp);
+                        m_replyPacket.Add(pInfoValue);
+                        m_replyPacket.Add(pInfoTail);
                         m_currentCmd = new PBCommand(enumSDKPBProtocolType.PB_R_TYPE, 3, 0x5e, 0);
                         // Only this reply is parsed with reversed byte order. ReadVarNext resets
                         // the flag before the next step.
@@ -300,8 +299,8 @@ namespace DTMEjaServicePA
                     Args = null;
                     foreach (string comID in par_comStack_id)
                     {
-                        p = m_parList.GetItemByID(comID);
-                        m_replyPacket.Add(p);
+                        pInfoCounter = m_parList.GetItemByID(comID);
+                        m_replyPacket.Add(pInfoCounter);
                     }
                     m_currentCmd = new PBCommand(enumSDKPBProtocolType.PB_R_TYPE, 3, 0x60, 0);
                     m_comModule.DPBPrmCmd(m_currentCmd, Args, m_replyPacket);
@@ -355,8 +354,7 @@ namespace DTMEjaServicePA
             // call that finishes.
             if (!isFinished)
             {
-                string sReadInfo = "Exit serivce mode ... ";
-                base.UpdateStatusEvent(this, new ReaderEventArgs(sReadInfo));
+                base.UpdateStatusEvent(this, new ReaderEventArgs("Exit serivce mode ... "));
             }
             m_readPointer++;
             return isFinished;
@@ -396,7 +394,7 @@ namespace DTMEjaServicePA
         /// <returns>Returns whether finished or not.</returns>
         protected override bool ReadVarNext()
         {
-            bool rvalue = true;
+            bool isFinished = true;
             // Byte order defaults to normal for every step. Only the memory reply step overrides
             // it.
             m_comModule.ReverseByteOrder = false;
@@ -404,13 +402,13 @@ namespace DTMEjaServicePA
             switch (_state)
             {
                 case EnumServiceState.SVCSTATE_READ_PARAM:
-                    rvalue = this.ReadMemoryNext();
+                    isFinished = this.ReadMemoryNext();
                     break;
                 case EnumServiceState.SVCSTATE_EXIT_SERVICE:
-                    rvalue = this.ExitServiceMode();
+                    isFinished = this.ExitServiceMode();
                     break;
             }
-            return rvalue;
+            return isFinished;
         }
 
 

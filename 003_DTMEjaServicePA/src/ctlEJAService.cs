@@ -1153,8 +1153,7 @@ namespace DTMEjaServicePA
 		protected void InitGUI()
 		{
 
-			ListView.ColumnHeaderCollection cols = scListView1.Columns;
-			cols.AddRange(new System.Windows.Forms.ColumnHeader[] {
+			scListView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 																	  this.Message,
 																	  this.Value1,
 																	  this.Value2,
@@ -1164,7 +1163,7 @@ namespace DTMEjaServicePA
 			string[] rowA = {"Error Record Values", "", "", "", ""};
 			ListViewItem newRow = new ListViewItem(rowA);
 			scListView1.Items.Add(newRow);
-			for (int cols2 = 1; cols2 <= 4; cols2 = cols2+ 1)
+			for (int col = 1; col <= 4; col = col+ 1)
 			{
 				Label label = new Label();
 				label.BackColor = scListView1.BackColor;
@@ -1173,7 +1172,7 @@ namespace DTMEjaServicePA
 				label.ImageAlign = ContentAlignment.MiddleCenter;
 				label.TextAlign = ContentAlignment.MiddleCenter;
 				label.Text = "0x0000";
-				scListView1.AddEmbeddedControl(label, cols2, 0, DockStyle.Fill);
+				scListView1.AddEmbeddedControl(label, col, 0, DockStyle.Fill);
 
 			}
 
@@ -1189,7 +1188,7 @@ namespace DTMEjaServicePA
 				newRow = new ListViewItem(rowE);
 				scListView1.Items.Add(newRow);
 
-				for (int cols3 = 1; cols3 <= 4; cols3 = cols3+ 1)
+				for (int col = 1; col <= 4; col = col+ 1)
 				{
 					System.Windows.Forms.Label label = new System.Windows.Forms.Label();
 					label.BackColor = scListView1.BackColor;
@@ -1199,7 +1198,7 @@ namespace DTMEjaServicePA
 					label.TextAlign = ContentAlignment.MiddleCenter;
 					label.Text = "--";
 					// The row is offset by one because row 0 is the hex header.
-					scListView1.AddEmbeddedControl(label, cols3, rows + 1, DockStyle.Fill);
+					scListView1.AddEmbeddedControl(label, col, rows + 1, DockStyle.Fill);
 				}
 			}
 
@@ -1310,11 +1309,11 @@ namespace DTMEjaServicePA
 			switch (pInfo.Type)
 			{
 				case TValueType.VALTYPE_UINT32:	// 4 byte, fixed length				
-					float num;
+					float floatValue;
 					// The value is treated as raw 32-bit data and converted to a float before
 					// pInfo.DisplayFormat is applied.
-					num = DTMDataConverter.GetEJAServiceFloat((uint) pInfo.Value);
-					strValue = string.Format("{0:" + pInfo.DisplayFormat + "}", num);
+					floatValue = DTMDataConverter.GetEJAServiceFloat((uint) pInfo.Value);
+					strValue = string.Format("{0:" + pInfo.DisplayFormat + "}", floatValue);
 					break;
 				case TValueType.VALTYPE_UINT16:	// the 17 comm counters
 				case TValueType.VALTYPE_STRING:	// n/a
@@ -1339,19 +1338,19 @@ namespace DTMEjaServicePA
 			// Convert.ToUInt32 throws if the value's text is not an unsigned number that fits in
 			// 32 bits.
 			ulong val = System.Convert.ToUInt32(pInfo.Value.ToString());
-			ushort msb = (ushort) (val & 0x0000FFFF);
+			ushort lowWord = (ushort) (val & 0x0000FFFF);
 
 			ushort bit = 1;
-			Label cell1;
-			cell1 = (Label) scListView1.GetEmbeddedControl(col, 0);
-			cell1.Text = string.Format("0x{0:X4}", msb);
+			Label cell;
+			cell = (Label) scListView1.GetEmbeddedControl(col, 0);
+			cell.Text = string.Format("0x{0:X4}", lowWord);
 
 			// Bits 0 to 8 go to rows 1 to 9, bit 9 has no row, and bits 10 to 15 go to rows 10 to
 			// 15. For example, 0x0601 sets bits 0, 9 and 10, which marks rows 1 and 10, and bit 9
 			// is dropped.
 			for (int i = 0; i < 16; i++)
 			{
-				bool state = ((bit & msb) > 0);
+				bool state = ((bit & lowWord) > 0);
 				// The mask doubles after each test, so it covers bits 0 to 15 in order.
 				bit = (ushort) (bit * 2);
 
@@ -1371,23 +1370,22 @@ namespace DTMEjaServicePA
 
 		public void CellOn(int col, int row, bool state)
 		{
-			Label cell1;
-			cell1 = (Label) scListView1.GetEmbeddedControl(col, row);
-			if (cell1.Image != null)
-				cell1.Image.Dispose();
+			Label cell;
+			cell = (Label) scListView1.GetEmbeddedControl(col, row);
+			if (cell.Image != null)
+				cell.Image.Dispose();
 
 			if (state)
 			{
 				// The check image is read from the embedded resource each time a bit is set. Each
 				// call creates a new Bitmap for the cell and disposes the one it replaces.
-				Bitmap image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("DTMEjaServicePA.check.bmp"));
-				cell1.Image = image;
-				cell1.Text = ""; 
+				cell.Image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("DTMEjaServicePA.check.bmp"));
+				cell.Text = ""; 
 			}
 			else
 			{
-				cell1.Image = null;
-				cell1.Text = "--"; 
+				cell.Image = null;
+				cell.Text = "--"; 
 			}
 
 		}
@@ -1465,24 +1463,24 @@ namespace DTMEjaServicePA
 					if (parX.VariableType == TVariableType.VARIABLETYPE_BITENUMERATION)
 					{
 						ulong val = System.Convert.ToUInt32(parX.Value.ToString());
-						ushort msb = (ushort) (val & 0x0000FFFF);
+						ushort lowWord = (ushort) (val & 0x0000FFFF);
 
-						strLine += String.Format("{0,-15:s}\t, 0x{1:X4}\r\n", parX.Label, msb);
+						strLine += String.Format("{0,-15:s}\t, 0x{1:X4}\r\n", parX.Label, lowWord);
 
 						EnumRange enumRange = parX.EnumRange;
 						int enumCount = enumRange.Count;
-						int idx2;
-						for (idx2 = 0; ((idx2 < enumCount)); idx2++)
+						int enumIndex;
+						for (enumIndex = 0; ((enumIndex < enumCount)); enumIndex++)
 						{
 							// A caption is True when its enum value shares any bit with the
 							// parameter value.
-							if ((enumRange.GetValueByIndex(idx2) & parX.Value2Int64()) > 0)
+							if ((enumRange.GetValueByIndex(enumIndex) & parX.Value2Int64()) > 0)
 							{
-								strLine += String.Format("{0,-15:s}\t  {1,-35:s}, {2:s}\r\n", "", enumRange.GetCaptionByIndex(idx2), "True");
+								strLine += String.Format("{0,-15:s}\t  {1,-35:s}, {2:s}\r\n", "", enumRange.GetCaptionByIndex(enumIndex), "True");
 							}
 							else
 							{
-								strLine += String.Format("{0,-15:s}\t  {1,-35:s}, {2:s}\r\n", "", enumRange.GetCaptionByIndex(idx2), "False");
+								strLine += String.Format("{0,-15:s}\t  {1,-35:s}, {2:s}\r\n", "", enumRange.GetCaptionByIndex(enumIndex), "False");
 							}
 						}
 						continue;

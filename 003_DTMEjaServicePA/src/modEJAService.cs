@@ -78,7 +78,7 @@ namespace DTMEjaServicePA
 			}
 			if (m_header != null)
 			{
-				((SdkActXParList)m_header).Dispose();
+				m_header.Dispose();
 				m_header = null;
 			}
 
@@ -129,7 +129,7 @@ namespace DTMEjaServicePA
 		{
 			if (m_header != null)
 			{
-				((SdkActXParList)m_header).Dispose();
+				m_header.Dispose();
 				m_header = null;
 			}
 			base.Disconnect();
@@ -195,11 +195,11 @@ namespace DTMEjaServicePA
 		public void ReadFinishHandler(object sender, ReaderEventArgs msg)
 		{
 			// 0 means done, -1 a communication error, -2 a disconnect that leaves service mode.
-			int flag = Convert.ToInt32(msg.Message.ToString());
+			int result = Convert.ToInt32(msg.Message.ToString());
 
-			if (flag == 0) statusBar.Text = "Done.";
-			else if (flag == -1) statusBar.Text = "Communication error occured during uploading. Please try again.";
-			else if (flag == -2)
+			if (result == CommunicationResult.RES_SUCCESS) statusBar.Text = "Done.";
+			else if (result == CommunicationResult.RES_COMM_BROKEN) statusBar.Text = "Communication error occured during uploading. Please try again.";
+			else if (result == CommunicationResult.RES_DTM_DISCONNECTED)
 			{
 				statusBar.Text = "Disconnecting...";
 				m_deviceReader.OnExitService_Click();
