@@ -153,7 +153,7 @@ namespace DTMEjxEjanextService1PA
 		public void decodeIntvl(int recNo, errRec rec, ref string buf)
 		{
 			ulong time;
-			int w3;
+			int intervalWord;
 			int sampleNo;
 			int n;
 			int interval;
@@ -161,7 +161,7 @@ namespace DTMEjxEjanextService1PA
 			int mins  = 0;
 			int hours = 0;
 			int days  = 0;
-			int data  = 0;
+			int eightHourUnits  = 0;
 			int turnOff = 0;
 
 			// Entry 0 is the time since the latest error: total runtime minus the runtime at that
@@ -175,16 +175,16 @@ namespace DTMEjxEjanextService1PA
 			{
 				n = rec.errRecPoint;
 				sampleNo = recPointTable[recNo,n];
-				w3 = rec.interval[sampleNo];
+				intervalWord = rec.interval[sampleNo];
 				// The low 14 bits hold the interval; bit 14 means units of 8 hours, bit 15 is the
 				// turn-off flag. 0x4003 gives 3 × 8 × 3600 = 86400 s, one day.
-				time = (ulong) (w3 & 0x3fff);
+				time = (ulong) (intervalWord & 0x3fff);
       
-				if((w3 & 0x8000) != 0)
+				if((intervalWord & 0x8000) != 0)
 					turnOff = 1;
-				if((w3 & 0x4000) != 0)
+				if((intervalWord & 0x4000) != 0)
 				{
-					data = 1;
+					eightHourUnits = 1;
 					time = time * 8 * 3600;
 				}
 			}
@@ -200,7 +200,7 @@ namespace DTMEjxEjanextService1PA
 			else
 				buf +=  string.Format("{0:D}sec",secs);
 
-			if((data == 1) && (recNo != 0))
+			if((eightHourUnits == 1) && (recNo != 0))
 				buf += " (sample 8 hours)";
 
 			// The turn-off note is added when bit 15 is clear, not when it is set.

@@ -215,7 +215,7 @@ namespace DTMEjxEjanextService1PA
             {
                 VariableDefine vd = ParIDLookup[i];
                 // The row's type column is cast directly to TValueType. UploadData later switches
-                // on the same number: 10/11 for strings, 9/13 for dates.
+                // on the same type: VALTYPE_STRING/VALTYPE_PACKEDASCII for strings, VALTYPE_DATE/VALTYPE_DATEANDTIME for dates.
                 ParInfo p = new ParInfo(vd.StrLabel, ChkStatus, vd.StrDispFormat, (TValueType)(vd.ParamType));
                 p.ByteLength = vd.ParamSize;
                 p.Label = vd.StrLabel;
@@ -435,21 +435,21 @@ namespace DTMEjxEjanextService1PA
                 return true;
             }
 
-            int num;
+            int progress;
             string stringStatus;
             bool uploadCompleted = false;
             ArrayList cmdVariableList = new ArrayList();
             m_replyPacket = new ArrayList();
 			ParInfo FinalPInfo;
-			ParInfo Item2 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_STRING);
+			ParInfo pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST, ":s", TValueType.VALTYPE_STRING);
 			int i;
 
             // Progress counts table rows, two steps per row. Example: pointer 20 with 53 passed in
             // shows "10/53".
             if (((m_readPointer >= 0) && (m_readPointer <= (2 * num_of_pair))))
             {
-                num = m_readPointer / 2;
-                stringStatus = "Now uploading... " + num + "/" + num_of_pair;
+                progress = m_readPointer / 2;
+                stringStatus = "Now uploading... " + progress + "/" + num_of_pair;
                 base.UpdateStatusEvent(this, new ReaderEventArgs(stringStatus));
             }
 
@@ -589,26 +589,26 @@ namespace DTMEjxEjanextService1PA
                                     // The first pair reporting a nonzero count for this index
                                     // gives the group size. The group then takes one odd step per
                                     // row, so the even steps and the sibling rows are skipped.
-                                    int rNum = 0;
+                                    int entryCount = 0;
 
                                     for (int index = 0; index < DirectTestPair.Length; ++index)
                                     {
-                                        rNum = DirectTestPair[index].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].RelativeIndex);
+                                        entryCount = DirectTestPair[index].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].RelativeIndex);
 
-                                        if (rNum != 0)
+                                        if (entryCount != 0)
                                         {
                                             break;
                                         }
                                     }
 
-                                    if (rNum != 0)
+                                    if (entryCount != 0)
                                     {
                                         // Moves from this odd step to just before the next group's
                                         // odd step, counting the final increment. Example: step 13
                                         // for the 3-row index 183 becomes 13 + 4 + 1 = 18, then 19
                                         // after the final increment, which is row 9, the first row
                                         // of 184.
-                                        m_readPointer = m_readPointer + ((rNum - 1) * 2) + 1;
+                                        m_readPointer = m_readPointer + ((entryCount - 1) * 2) + 1;
                                     }
                                 }
                                 else
@@ -757,21 +757,21 @@ namespace DTMEjxEjanextService1PA
                                 // Example: step 24 (ErrRec 1A, group of 2) becomes 24 + 0 + 1 =
                                 // 25, then 26, then 27 after the final increment, which is row 13
                                 // (ErrRec 2A).
-                                int cNum = 0;
+                                int entryCount = 0;
 
                                 for (i = 0; i < CommPair.Length; ++i)
                                 {
-                                    cNum = CommPair[i].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2);
+                                    entryCount = CommPair[i].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2);
 
-                                    if (cNum != 0)
+                                    if (entryCount != 0)
                                     {
                                         break;
                                     }
                                 }
 
-                                if (cNum != 0)
+                                if (entryCount != 0)
                                 {
-                                    m_readPointer = m_readPointer + ((cNum - 2) * 2) + 1;
+                                    m_readPointer = m_readPointer + ((entryCount - 2) * 2) + 1;
                                 }
                                 else
                                 {
@@ -790,13 +790,13 @@ namespace DTMEjxEjanextService1PA
                                 // the value, then 28 filler bytes. The value lands in the row's
                                 // parameter.
                                 FinalPInfo = m_parList.GetItemByID(ParIDLookup[m_readPointer / 2 - 1].StrLabel);
-                                Item2 = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_STRING);
-                                Item2.ByteLength = 28;
+                                pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST, "", TValueType.VALTYPE_STRING);
+                                pInfoTail.ByteLength = 28;
                                 m_replyPacket.Add(pInfoAddr);
                                 m_replyPacket.Add(pInfoLen);
                                 m_replyPacket.Add(pInfoData);
                                 m_replyPacket.Add(FinalPInfo);
-                                m_replyPacket.Add(Item2);
+                                m_replyPacket.Add(pInfoTail);
                                 m_currentCmd = new PBCommand(enumSDKPBProtocolType.BDLE_DPB, 5, 180, 0);
                                 // Calibration values always come back byte-reversed, whatever the
                                 // row's Reverse flag says.
@@ -1004,11 +1004,9 @@ namespace DTMEjxEjanextService1PA
             // Each report replaces the previous one completely.
             rTextString = "";
 
-            string str_temp = "";
             // The date is month/day/year. Only month and day are zero-padded, so a time of 9:05:03
             // prints as "9:5:3".
-            str_temp = string.Format("Diagnosis Information  {0:00}/{1:00}/{2:d} {3:d}:{4:d}:{5:d}\n", DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Year, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-            rTextString += str_temp;
+            rTextString += string.Format("Diagnosis Information  {0:00}/{1:00}/{2:d} {3:d}:{4:d}:{5:d}\n", DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Year, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             rTextString += "\n\n";
             DecodeData();
             rTextString += "\n\n";
@@ -1034,14 +1032,14 @@ namespace DTMEjxEjanextService1PA
                 string modStr = string.Format("{0:00}, {1:s}", (i + 1), lInfo.Data);
 				ParInfo p = m_parList.GetItemByID(lInfo.ID);
 
-                switch ((int)p.Type)
+                switch (p.Type)
                 {
-                    case 10:
-                    case 11://BSTR10/11
+                    case TValueType.VALTYPE_STRING:
+                    case TValueType.VALTYPE_PACKEDASCII:
                         rTextString += m_outputFormater.UpdateBSTRDataString(lInfo.ID, modStr); //string
                         break;
-                    case 9:
-                    case 13://DATE9/13
+                    case TValueType.VALTYPE_DATE:
+                    case TValueType.VALTYPE_DATEANDTIME:
                         rTextString += m_outputFormater.UpdateDATEDataString(lInfo.ID, modStr);	//date
                         break;
                     default:
@@ -1074,7 +1072,7 @@ namespace DTMEjxEjanextService1PA
 			decoder = new Decoder();
 			int ret = 0;
             string strTemp = "";
-            string reb = "";
+            string decodedText = "";
 
             // Modes 0 and 1 produce the two lines of time information.
             decoder.decodeData(0, m_errRec, ref strTemp);
@@ -1105,30 +1103,30 @@ namespace DTMEjxEjanextService1PA
                 }
                 rTextString += strTemp;
                 strTemp = "";
-                reb = "";
+                decodedText = "";
                 // Mode 3 gives the interval leading to this record. It is printed only when the
                 // decoder returns 0, so a failed decode leaves the line out instead of printing an
                 // empty value.
-                ret = decoder.decodeData(3, m_errRec, ref reb);
+                ret = decoder.decodeData(3, m_errRec, ref decodedText);
                 if (ret == 0)
                 {
                     if (i == 0)
                     {
-                        strTemp = string.Format("  Time interval (now->1): {0:s}\n", reb);
+                        strTemp = string.Format("  Time interval (now->1): {0:s}\n", decodedText);
                     }
                     else
                     {
-                        strTemp = string.Format("  Time interval ({0:d}->{1:d}): {2:s}\n", i, i + 1, reb);
+                        strTemp = string.Format("  Time interval ({0:d}->{1:d}): {2:s}\n", i, i + 1, decodedText);
                     }
                     rTextString += strTemp;
                 }
 
-                reb = "";
+                decodedText = "";
                 // Mode 2 gives the record content itself, on the same success rule.
-                ret = decoder.decodeData(2, m_errRec, ref reb);
+                ret = decoder.decodeData(2, m_errRec, ref decodedText);
                 if (ret == 0)
                 {
-                    rTextString += reb;
+                    rTextString += decodedText;
                     rTextString += "\n";
                 }
             }

@@ -73,7 +73,7 @@ namespace DTMEjxEjanextService1PA
                 {
                     switch (workParInfo.Type)/* ここでは、ＥＮＵＭ型 */
                     {
-                        // dtBuggy, and any type not listed, yields an empty string, so nothing is
+                        // VALTYPE_OBJECT, and any type not listed, yields an empty string, so nothing is
                         // added to the output.
                         case TValueType.VALTYPE_OBJECT:
                             break;
@@ -85,8 +85,8 @@ namespace DTMEjxEjanextService1PA
                             break;
 
                         case TValueType.VALTYPE_UINT16:
-                            // dtDWord is cast to UInt16 and printed as four hex digits, while
-                            // dtDWordLong uses UInt32 and eight digits.
+                            // VALTYPE_UINT16 is cast to UInt16 and printed as four hex digits, while
+                            // VALTYPE_UINT32 uses UInt32 and eight digits.
                             lclDisplayString = String.Format("{0,-35:s}" + "\t, " + "{1:X4}\r\n", string2Display, (UInt16) workParInfo.Value);
                             break;
 
@@ -136,7 +136,7 @@ namespace DTMEjxEjanextService1PA
             }
 
             lclDisplayString="";
-            // Only dtString and dtString10 values are shown; for any other type the label is
+            // Only VALTYPE_STRING and VALTYPE_PACKEDASCII values are shown; for any other type the label is
             // returned alone.
             if ((TValueType.VALTYPE_STRING == workParInfo.Type)||(TValueType.VALTYPE_PACKEDASCII == workParInfo.Type))
             {

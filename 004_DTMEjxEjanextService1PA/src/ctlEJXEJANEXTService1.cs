@@ -204,11 +204,11 @@ namespace DTMEjxEjanextService1PA
 
 			// Buttons sit MARGIN_BTN (70) pixels above the bottom; with a 476-pixel client that
 			// puts them at y = 406.
-			btnPrint.Location = new System.Drawing.Point( btnPrint.Location.X, int.Parse(this.ClientSize.Height.ToString()) - MARGIN_BTN );
-			btnCSV.Location = new System.Drawing.Point( btnCSV.Location.X, int.Parse(this.ClientSize.Height.ToString()) - MARGIN_BTN );
+			btnPrint.Location = new System.Drawing.Point( btnPrint.Location.X, this.ClientSize.Height - MARGIN_BTN );
+			btnCSV.Location = new System.Drawing.Point( btnCSV.Location.X, this.ClientSize.Height - MARGIN_BTN );
 			// The text box height is the client height minus MARGIN_TXT (130); for 476 that gives
 			// 346.
-			this.rTxtMessage.Size = new System.Drawing.Size(this.rTxtMessage.Size.Width,int.Parse(this.ClientSize.Height.ToString()) - MARGIN_TXT );
+			this.rTxtMessage.Size = new System.Drawing.Size(this.rTxtMessage.Size.Width,this.ClientSize.Height - MARGIN_TXT );
 
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.ctlEJXEJANEXTService1_Paint);
 
@@ -228,11 +228,11 @@ namespace DTMEjxEjanextService1PA
 			// Stays -1 when no entry matches nameID, which makes the method return without
 			// touching any label.
 			int itemListIndex = -1;
-			BelneDor.ActXItemEntry enty = null;
+			BelneDor.ActXItemEntry entry = null;
 			for(int i=0; i<m_ActXItemList.Count; i++)
 			{
-				enty = (BelneDor.ActXItemEntry)(m_ActXItemList[i]);
-				if(enty.NameID==nameID)
+				entry = (BelneDor.ActXItemEntry)(m_ActXItemList[i]);
+				if(entry.NameID==nameID)
 				{
 					itemListIndex = i;
 					break;
@@ -240,27 +240,27 @@ namespace DTMEjxEjanextService1PA
 			}
 			// Entries without a status label are skipped, so ValResID is only recolored when
 			// StatusResID exists.
-			if(itemListIndex < 0 || enty.StatusResID==null)
+			if(itemListIndex < 0 || entry.StatusResID==null)
 			{
 				return ;
 			}
 			// A spec error takes precedence over a locked status when both bits are set.
-			if(((int)pInfo.Status & (int)BelneDor.TStatusType.PS_INVALID)>0)
+			if((pInfo.Status & BelneDor.TStatusType.PS_INVALID)>0)
 			{
-				enty.StatusResID.Text = "!";
-				enty.StatusResID.ForeColor = Color.Red;
-				enty.ValResID.ForeColor = Color.Red;
+				entry.StatusResID.Text = "!";
+				entry.StatusResID.ForeColor = Color.Red;
+				entry.ValResID.ForeColor = Color.Red;
 			}
-			else if(((int)pInfo.Status & (int)BelneDor.TStatusType.PS_LOCKED)>0)
+			else if((pInfo.Status & BelneDor.TStatusType.PS_LOCKED)>0)
 			{
-				enty.StatusResID.Text = "*";
-				enty.StatusResID.ForeColor = Color.Blue;
-				enty.ValResID.ForeColor = Color.Black;
+				entry.StatusResID.Text = "*";
+				entry.StatusResID.ForeColor = Color.Blue;
+				entry.ValResID.ForeColor = Color.Black;
 			}
 			else
 			{
-				enty.StatusResID.Text = "";
-				enty.ValResID.ForeColor = Color.Black;
+				entry.StatusResID.Text = "";
+				entry.ValResID.ForeColor = Color.Black;
 			}
 		}//UpdateParamStatusDisplay
 		public void UpdateParamDisplay( string nameID, BelneDor.ParInfo pInfo )

@@ -165,11 +165,11 @@ namespace DTMEjxEjanextService1PA
 		public void ReadFinishHandler(object sender, ReaderEventArgs msg)
 		{
 			// 0 means done, -1 an upload communication error, -2 a request to exit.
-			int flag = Convert.ToInt32(msg.Message.ToString());
+			int result = Convert.ToInt32(msg.Message.ToString());
 
-			if (flag == 0) statusBar.Text = "Done.";
-			else if (flag == -1) statusBar.Text = "Communication error occured during uploading. Please try again.";
-			else if (flag == -2)
+			if (result == CommunicationResult.RES_SUCCESS) statusBar.Text = "Done.";
+			else if (result == CommunicationResult.RES_COMM_BROKEN) statusBar.Text = "Communication error occured during uploading. Please try again.";
+			else if (result == CommunicationResult.RES_DTM_DISCONNECTED)
 			{
 				statusBar.Text = "Disconnecting...";
 				m_deviceReader.OnExitService_Click();
