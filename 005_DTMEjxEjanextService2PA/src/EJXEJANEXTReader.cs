@@ -194,38 +194,38 @@ namespace DTMEjxEjanextService2PA
         {
             // Status type
             ParInfo pi;
-            TStatusType STATUSTYPE_S0000 = (TStatusType)1040;
+            TStatusType initialStatus = TStatusType.PS_UNINITIALIZED | TStatusType.PS_READABLE;
 
             pInfoAddr = new ParInfo("read_memory_addr",
-                (TStatusType)NUM_OF_PAIR_STRUCTS_GENERAL,
-                (TVariableType)0,
-                (TValueType)6);
+                TStatusType.PS_WRITEABLE,
+                TVariableType.VARIABLETYPE_DEFAULT,
+                TValueType.VALTYPE_UINT32);
             // The address goes out as 4 bytes, the length as 1 byte, and the command word as 2
             // bytes.
             pInfoAddr.ByteLength = 4;
 
 
             pInfoLen = new ParInfo("read_memory_len",
-               (TStatusType)NUM_OF_PAIR_STRUCTS_GENERAL,
-               (TVariableType)0,
-               (TValueType)1);
+               TStatusType.PS_WRITEABLE,
+               TVariableType.VARIABLETYPE_DEFAULT,
+               TValueType.VALTYPE_BYTE);
             pInfoLen.ByteLength = 1;
 
             pInfoData = new ParInfo("read_memory_data",
-                (TStatusType)TStatusType.PS_READWRITEABLE,
-                (TVariableType)0,
-                (TValueType)5);
+                TStatusType.PS_READWRITEABLE,
+                TVariableType.VARIABLETYPE_DEFAULT,
+                TValueType.VALTYPE_UINT16);
             pInfoData.ByteLength = 2;
 
             // Labels become lookup keys for GetItemByID, so the reply for a row lands in the
             // parameter registered under that row's label.
             for (int t = 0; t < NUM_OF_PAIR_STRUCTS; t++)
             {
-                VariableDefine x = ParIDLookup[t];
+                VariableDefine vd = ParIDLookup[t];
 
-                pi = new ParInfo(x.StrLabel, STATUSTYPE_S0000, x.StrDispFormat, (TValueType)((Byte)x.ParamType));
-                pi.ByteLength = x.ParamSize;
-                pi.Label = x.StrLabel;
+                pi = new ParInfo(vd.StrLabel, initialStatus, vd.StrDispFormat, (TValueType)((Byte)vd.ParamType));
+                pi.ByteLength = vd.ParamSize;
+                pi.Label = vd.StrLabel;
                 m_parList.AddParameter(pi);
             }
             setCommPair();
@@ -253,7 +253,7 @@ namespace DTMEjxEjanextService2PA
             // Value is copied from EditValue as well, so the address and length the user typed are
             // what the request carries.
             pInfoAddr.EditValue = int.Parse(addr, System.Globalization.NumberStyles.HexNumber);
-            pInfoLen.EditValue = (byte)len;
+            pInfoLen.EditValue = len;
             pInfoAddr.Value = pInfoAddr.EditValue;
             pInfoLen.Value = pInfoLen.EditValue;
             isReadMemoryNow = true;
@@ -304,43 +304,43 @@ namespace DTMEjxEjanextService2PA
             // the number of table rows with the matching SendItem2: 5, 2, 2, 5 and 15. More rows
             // would overrun the list, and fewer would leave unfilled names.
             CommPair = new CommPair[5];
-            int temp = 0;
+            int nameIndex = 0;
             CommPair[0] = new CommPair(150, 5);
             CommPair[1] = new CommPair(151, 2);
             CommPair[2] = new CommPair(152, 2);
             CommPair[3] = new CommPair(153, 5);
             CommPair[4] = new CommPair(100, 15);
 
-            // The five scans are identical except for the group ID and target slot. temp restarts
+            // The five scans are identical except for the group ID and target slot. nameIndex restarts
             // at 0 for each group, and names are stored in table order.
             for (int t = 0; t < ParIDLookup.Length; t++)
             {
                 if (ParIDLookup[t].SendItem2 == 150)
-                { CommPair[0].ParameterName[temp] = ParIDLookup[t].StrLabel; temp++; }
+                { CommPair[0].ParameterName[nameIndex] = ParIDLookup[t].StrLabel; nameIndex++; }
             }
-            temp = 0;
+            nameIndex = 0;
             for (int t = 0; t < ParIDLookup.Length; t++)
             {
                 if (ParIDLookup[t].SendItem2 == 151)
-                { CommPair[1].ParameterName[temp] = ParIDLookup[t].StrLabel; temp++; }
+                { CommPair[1].ParameterName[nameIndex] = ParIDLookup[t].StrLabel; nameIndex++; }
             }
-            temp = 0;
+            nameIndex = 0;
             for (int t = 0; t < ParIDLookup.Length; t++)
             {
                 if (ParIDLookup[t].SendItem2 == 152)
-                { CommPair[2].ParameterName[temp] = ParIDLookup[t].StrLabel; temp++; }
+                { CommPair[2].ParameterName[nameIndex] = ParIDLookup[t].StrLabel; nameIndex++; }
             }
-            temp = 0;
+            nameIndex = 0;
             for (int t = 0; t < ParIDLookup.Length; t++)
             {
                 if (ParIDLookup[t].SendItem2 == 153)
-                { CommPair[3].ParameterName[temp] = ParIDLookup[t].StrLabel; temp++; }
+                { CommPair[3].ParameterName[nameIndex] = ParIDLookup[t].StrLabel; nameIndex++; }
             }
-            temp = 0;
+            nameIndex = 0;
             for (int t = 0; t < ParIDLookup.Length; t++)
             {
                 if (ParIDLookup[t].SendItem2 == 100)
-                { CommPair[4].ParameterName[temp] = ParIDLookup[t].StrLabel; temp++; }
+                { CommPair[4].ParameterName[nameIndex] = ParIDLookup[t].StrLabel; nameIndex++; }
             }
 
 
@@ -361,15 +361,14 @@ namespace DTMEjxEjanextService2PA
             if ((m_readPointer >= 0) && (m_readPointer <= num_of_pair * 2))
             {
                 int progress = m_readPointer / 2;
-                string now = "Now uploading... " + progress + "/" + num_of_pair;
-                UpdateStatusEvent(this, new ReaderEventArgs(now));
+                UpdateStatusEvent(this, new ReaderEventArgs("Now uploading... " + progress + "/" + num_of_pair));
             }
             bool finished = false;
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)TStatusType.PS_NOTEXIST,
-              ":s", (TValueType)TValueType.VALTYPE_STRING);
+            ParInfo pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST,
+              ":s", TValueType.VALTYPE_STRING);
 
             if (m_readPointer == 0)
             {
@@ -400,13 +399,13 @@ namespace DTMEjxEjanextService2PA
                     // step.
                     if (ParIDLookup[(m_readPointer + 1) / 2 - 1].RecSubIndex == 0)
                     {
-                        ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                                TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
+                        ParInfo p3 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                                TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                         p3.ByteLength = 2;
                         p3.EditValue = ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem1;
                         arg.Add(p3);
-                        ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                            TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
+                        ParInfo p4 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                            TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                         p4.ByteLength = 2;
                         p4.EditValue = ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2;
                         arg.Add(p4);
@@ -441,8 +440,8 @@ namespace DTMEjxEjanextService2PA
                     // 4 + 1 + 2 + 8 × 4 = 39 bytes.
                     for (int i = 0; i < 8; i++)
                     {
-                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                         TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_UINT32);
+                        ParInfo p0 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                         TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32);
                         p0.ByteLength = 4;
                         p0.EditValue = 0;
                         arg.Add(p0);
@@ -507,7 +506,7 @@ namespace DTMEjxEjanextService2PA
                                 m_currentCmd = new PBCommand
                                         (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
                                         5, // ファームトップ
-                                        (byte)176,
+                                        176,
                                         0      // サブインデックス
                                         );
 
@@ -525,7 +524,7 @@ namespace DTMEjxEjanextService2PA
                                 m_currentCmd = new PBCommand
                                         (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
                                         5, // ファームトップ
-                                        (byte)176,
+                                        176,
                                         0      // サブインデックス
                                         );
 
@@ -543,7 +542,7 @@ namespace DTMEjxEjanextService2PA
                                 m_currentCmd = new PBCommand
                                         (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
                                         5, // ファームトップ
-                                        (byte)176,
+                                        176,
                                         0     // サブインデックス
                                         );
 
@@ -561,7 +560,7 @@ namespace DTMEjxEjanextService2PA
                                 m_currentCmd = new PBCommand
                                         (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
                                         5, // ファームトップ
-                                        (byte)176,
+                                        176,
                                         0      // サブインデックス
                                         );
 
@@ -579,7 +578,7 @@ namespace DTMEjxEjanextService2PA
                                 m_currentCmd = new PBCommand
                                         (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
                                         5, // ファームトップ
-                                        (byte)175,
+                                        175,
                                         0      // サブインデックス
                                         );
 
@@ -599,9 +598,9 @@ namespace DTMEjxEjanextService2PA
                     {
                         // At an even step, (m_readPointer + 1) / 2 - 1 equals m_readPointer / 2 -
                         // 1 because of integer division, so this is the same entry as above.
-                        int j = CommPair[i].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2);
-                        if (j != 0)
-                        { m_readPointer = m_readPointer + (j - 2) * 2 + 1; break; }
+                        int entryCount = CommPair[i].NumofEntry(ParIDLookup[(m_readPointer + 1) / 2 - 1].SendItem2);
+                        if (entryCount != 0)
+                        { m_readPointer = m_readPointer + (entryCount - 2) * 2 + 1; break; }
                     }
 
 
@@ -614,17 +613,17 @@ namespace DTMEjxEjanextService2PA
                 else if (ParIDLookup[m_readPointer / 2 - 1].Pattern == 2)
                 {
                     ParInfo p1 = m_parList.GetItemByID(ParIDLookup[m_readPointer / 2 - 1].StrLabel);
-                    Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
-                        "", (TValueType)TValueType.VALTYPE_STRING);
+                    pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST,
+                        "", TValueType.VALTYPE_STRING);
                     // Extra reply bytes after the data are read into this 28-byte placeholder so
                     // they do not spill into the parameters above.
-                    Temp.ByteLength = 28;
+                    pInfoTail.ByteLength = 28;
 
                     m_replyPacket.Add(pInfoAddr);
                     m_replyPacket.Add(pInfoLen);
                     m_replyPacket.Add(pInfoData);
                     m_replyPacket.Add(p1);
-                    m_replyPacket.Add(Temp);
+                    m_replyPacket.Add(pInfoTail);
 
                     m_currentCmd = new PBCommand
                             (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
@@ -659,8 +658,8 @@ namespace DTMEjxEjanextService2PA
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
-              ":s", (TValueType)TValueType.VALTYPE_STRING);
+            ParInfo pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST,
+              ":s", TValueType.VALTYPE_STRING);
 
             switch (m_readPointer)
             {
@@ -688,8 +687,8 @@ namespace DTMEjxEjanextService2PA
 
                         for (int i = 0; i < 8; i++)
                         {
-                            ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                             TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_UINT32);
+                            ParInfo p0 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                             TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT32);
                             p0.ByteLength = 4;
                             p0.EditValue = 0;
                             arg.Add(p0);
@@ -707,17 +706,17 @@ namespace DTMEjxEjanextService2PA
                     {
                         // Index 35 is read_memory_data. Its length is set to the requested byte
                         // count so the reply is cut to what was asked for.
-                        ParInfo p = m_parList.GetItemByID(ParIDLookup[35].StrLabel);
+                        ParInfo p = m_parList.GetItemByID(ParIDLookup[(int)UDT_PAR.UPDATE_STATUS_BYTE].StrLabel);
                         p.ByteLength = int.Parse(pInfoLen.EditValue.ToString());
-                        Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
-                            "", (TValueType)TValueType.VALTYPE_STRING);
-                        Temp.ByteLength = 28;
+                        pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST,
+                            "", TValueType.VALTYPE_STRING);
+                        pInfoTail.ByteLength = 28;
 
                         m_replyPacket.Add(pInfoAddr);
                         m_replyPacket.Add(pInfoLen);
                         m_replyPacket.Add(pInfoData);
                         m_replyPacket.Add(p);
-                        m_replyPacket.Add(Temp);
+                        m_replyPacket.Add(pInfoTail);
 
                         m_currentCmd = new PBCommand
                                 (enumSDKPBProtocolType.SDKPB_PRMPUBLICCMD,
@@ -756,8 +755,8 @@ namespace DTMEjxEjanextService2PA
 
             ArrayList arg = new ArrayList();
             m_replyPacket = new ArrayList();
-            ParInfo Temp = new ParInfo("dummy", (TStatusType)(TStatusType.PS_NOTEXIST),
-              ":s", (TValueType)TValueType.VALTYPE_STRING);
+            ParInfo pInfoTail = new ParInfo("dummy", TStatusType.PS_NOTEXIST,
+              ":s", TValueType.VALTYPE_STRING);
 
             switch (m_readPointer)
             {
@@ -774,8 +773,8 @@ namespace DTMEjxEjanextService2PA
                     break;
 
                 case 1:
-                    ParInfo di = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_BYTE);
+                    ParInfo di = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                        TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_BYTE);
                     di.ByteLength = 1;
                     di.EditValue = (byte)0x80;
                     arg.Add(di);
@@ -790,13 +789,13 @@ namespace DTMEjxEjanextService2PA
                     break;
 
                 case 2:
-                    ParInfo p3 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
+                    ParInfo p3 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                        TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                     p3.ByteLength = 2;
                     p3.EditValue = ParIDLookup[34].SendItem1;      
                     arg.Add(p3);
-                    ParInfo p4 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                        TVariableType.VARIABLETYPE_DEFAULT, (TValueType)5);
+                    ParInfo p4 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                        TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_UINT16);
                     p4.ByteLength = 2;
                     p4.EditValue = ParIDLookup[34].SendItem2;      
                     arg.Add(p4);
@@ -820,8 +819,8 @@ namespace DTMEjxEjanextService2PA
                     wData[31] = 1;
                     for (int i = 0; i < 100; i++)
                     {
-                        ParInfo p0 = new ParInfo("default", (TStatusType)(TStatusType.PS_READWRITEABLE),
-                            TVariableType.VARIABLETYPE_DEFAULT, (TValueType)TValueType.VALTYPE_BYTE);
+                        ParInfo p0 = new ParInfo("default", TStatusType.PS_READWRITEABLE,
+                            TVariableType.VARIABLETYPE_DEFAULT, TValueType.VALTYPE_BYTE);
                         p0.ByteLength = 1;
                         p0.EditValue = wData[i];
                         arg.Add(p0);
@@ -914,8 +913,7 @@ namespace DTMEjxEjanextService2PA
             // The status text is shown only on the step that actually sends the command.
             if (!finished)
             {
-                string now = "Exit serivce mode ... ";
-                UpdateStatusEvent(this, new ReaderEventArgs(now));
+                UpdateStatusEvent(this, new ReaderEventArgs("Exit serivce mode ... "));
             }
             m_readPointer++;
 
@@ -1021,7 +1019,7 @@ namespace DTMEjxEjanextService2PA
         protected override void OnReadMemFinished(int errorType)
         {
             // Returning to idle must happen before the base handler and listeners run, so a new
-            // request made from them is accepted. Listeners receive the same COMMAND_START kind
+            // request made from them is accepted. Listeners receive the same EVNTARG_OTHERS kind
             // here, with the state now idle.
             _state = EnumServiceState.SVCSTATE_IDLE;
             // A pass that ends on an error must not leave its flag set to steer the next run.

@@ -525,20 +525,20 @@ namespace DTMEjxEjanextService2PA
             //store data 
             m_ActXItemList.Add(new ActXItemEntry(m_deviceReader.ParIDLookup[(int)UDT_PAR.UPDATE_STATUS_BYTE].StrLabel, this.textBoxes[35], null, null, null, TDlgModeType.IS_DLGMODE_EDIT));
 
-            this.labels[33].Text = "Address(Hex)";
-            this.labels[34].Text = "Length(1-4)";
+            this.labels[(int)GUI_INDEX.GUI4READMEMORY_ADDRESS].Text = "Address(Hex)";
+            this.labels[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].Text = "Length(1-4)";
             this.labels[35].Text = "Data(Hex)";
 
             // Only address and length accept input; the data box stays read-only from the
             // constructor default.
-            this.textBoxes[33].ReadOnly = false;
-            this.textBoxes[34].ReadOnly = false;
+            this.textBoxes[(int)GUI_INDEX.GUI4READMEMORY_ADDRESS].ReadOnly = false;
+            this.textBoxes[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].ReadOnly = false;
             // Every linked value box starts as "---" until the first update arrives.
             foreach(ActXItemEntry actXItem in m_ActXItemList){
                 if(actXItem.ValResID != null)   actXItem.ValResID.Text = "---";
             }
-            this.textBoxes[33].Text = "00000000";
-            this.textBoxes[34].Text = "4";
+            this.textBoxes[(int)GUI_INDEX.GUI4READMEMORY_ADDRESS].Text = "00000000";
+            this.textBoxes[(int)GUI_INDEX.GUI4READMEMORY_LENGTH].Text = "4";
             this.textBoxes[35].Text = "---";
 
             this.Paint += new PaintEventHandler(ctlEJXEJANEXTService2_Paint);
@@ -575,7 +575,7 @@ namespace DTMEjxEjanextService2PA
             }
             // リストになければリターン
             if (nIndex < 0 || curActXItem.StatusResID == null) return;
-            // READ_NG is checked before UPDATING, so a value that is both failing and updating
+            // PS_INVALID is checked before PS_MODIFIED, so a value that is both failing and updating
             // shows the red "!" mark.
             if ((pInfo.Status & TStatusType.PS_INVALID) > 0) 
             {
@@ -631,7 +631,7 @@ namespace DTMEjxEjanextService2PA
                 byte length = (byte)pInfo.ByteLength; 
                 // A zero value is tested through its text form, so it is shown as zero padded to
                 // the requested width without being cast to uint.
-                if (((object)pInfo.Value).ToString() == "0")
+                if (pInfo.Value.ToString() == "0")
                 {
                     outputData = 0;
                 }
@@ -670,12 +670,12 @@ namespace DTMEjxEjanextService2PA
                         }
                     case (TValueType.VALTYPE_PACKEDASCII):
                         {
-                            strValue = ((object)pInfo.Value).ToString().Trim();
+                            strValue = pInfo.Value.ToString().Trim();
                             break;
                         }
                     case (TValueType.VALTYPE_STRING):
                         {
-                            strValue = ((object)pInfo.Value).ToString().Trim();
+                            strValue = pInfo.Value.ToString().Trim();
                             break;
                         }
                     case (TValueType.VALTYPE_SINGLE):
@@ -684,7 +684,7 @@ namespace DTMEjxEjanextService2PA
                             // must include its own leading colon or comma.
                             if (pInfo.DisplayFormat != "")
                             {
-                                strValue = String.Format("{0" + pInfo.DisplayFormat + "}", (object)pInfo.Value);
+                                strValue = String.Format("{0" + pInfo.DisplayFormat + "}", pInfo.Value);
                             }
                             else
                             {
@@ -694,7 +694,7 @@ namespace DTMEjxEjanextService2PA
                         }
                     case (TValueType.VALTYPE_DOUBLE):
                         {
-                            strValue = ((object)pInfo.Value).ToString();
+                            strValue = pInfo.Value.ToString();
                             break;
                         }
                     case (TValueType.VALTYPE_UINT32):
@@ -708,7 +708,7 @@ namespace DTMEjxEjanextService2PA
                         }
                     case (TValueType.VALTYPE_BYTE):
                         {
-                            strValue = ((object)pInfo.Value).ToString();
+                            strValue = pInfo.Value.ToString();
                             break;
                         }
                     default: {  
@@ -742,19 +742,19 @@ namespace DTMEjxEjanextService2PA
                     }
                 case (TValueType.VALTYPE_PACKEDASCII):
                     {
-                        strValue = ((object)pInfo.Value).ToString().Trim();
+                        strValue = pInfo.Value.ToString().Trim();
                         break;
                     }
                 case (TValueType.VALTYPE_STRING):
                     {
-                        strValue = ((object)pInfo.Value).ToString().Trim();
+                        strValue = pInfo.Value.ToString().Trim();
                         break;
                     }
                 case (TValueType.VALTYPE_SINGLE):
                     {
                         if (pInfo.DisplayFormat != "")
                         {
-                            strValue = string.Format("{0" + pInfo.DisplayFormat + "}", (object)pInfo.Value);
+                            strValue = string.Format("{0" + pInfo.DisplayFormat + "}", pInfo.Value);
                         }
                         else
                         {
@@ -764,7 +764,7 @@ namespace DTMEjxEjanextService2PA
                     }
                 case (TValueType.VALTYPE_DOUBLE):
                     {
-                        strValue = ((object)pInfo.Value).ToString();
+                        strValue = pInfo.Value.ToString();
                         break;
                     }
                 case (TValueType.VALTYPE_UINT32):
@@ -775,7 +775,7 @@ namespace DTMEjxEjanextService2PA
                     }
                 case (TValueType.VALTYPE_BYTE):
                     {
-                        strValue = ((object)pInfo.Value).ToString();
+                        strValue = pInfo.Value.ToString();
                         break;
                     }
                 default:
@@ -795,7 +795,7 @@ namespace DTMEjxEjanextService2PA
         {
             if (e.AsyncStatusType == TAsyncStatusEventArg.EVNTARG_OTHERS)
             {
-                // A keep-alive value of 0 means communication is idle, which enables every button;
+                // A state of 0 (SVCSTATE_IDLE) means communication is idle, which enables every button;
                 // any other value disables them all so no new command is sent while busy.
                 if(Convert.ToByte(e.Message) == 0)
                 {
@@ -839,12 +839,12 @@ namespace DTMEjxEjanextService2PA
             string strValue = "";
             ParInfo parInfo;
             /* 表示処理 */
-            HeaderReader hOBJ = m_modParent.m_header;
+            HeaderReader header = m_modParent.m_header;
 
             // ヘッダーラベルの出力
-            for (int i = 0; i < hOBJ.Size; i++)
+            for (int i = 0; i < header.Size; i++)
             {
-                parInfo = hOBJ.GetItemAtIndex(i);
+                parInfo = header.GetItemAtIndex(i);
                 // ENUMERATEデータはテキスト文字列として出力
                 if (parInfo.VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
                 {
@@ -852,7 +852,7 @@ namespace DTMEjxEjanextService2PA
                 }
                 else
                 {   // それ以外はそのまま出力
-                    strValue += string.Format("{0,-20:s}\t, {1,-13:s}\r\n", parInfo.Label, ((object)parInfo.Value).ToString());
+                    strValue += string.Format("{0,-20:s}\t, {1,-13:s}\r\n", parInfo.Label, parInfo.Value.ToString());
                 }
             }
 
@@ -868,14 +868,14 @@ namespace DTMEjxEjanextService2PA
                 {
                     //DATAの場合はBit単位表示
                     if( parInfo.VariableType == TVariableType.VARIABLETYPE_BITENUMERATION){
-                        uint data1;
-                        ushort data2;
+                        uint bitsValue;
+                        ushort lowWord;
                         EnumRange range;
-                        data1 = System.Convert.ToUInt32(((object)parInfo.Value).ToString());
+                        bitsValue = System.Convert.ToUInt32(parInfo.Value.ToString());
                         // Only the low 16 bits are printed as hex, e.g. 0x0001ABCD prints as
                         // 0xABCD, while the bit list below tests the full value.
-                        data2 = (ushort)(data1 & 0xFFFF);
-                        strValue += string.Format("{0,-15:s}\t, 0x{1:X4}\r\n", parInfo.Label, data2);
+                        lowWord = (ushort)(bitsValue & 0xFFFF);
+                        strValue += string.Format("{0,-15:s}\t, 0x{1:X4}\r\n", parInfo.Label, lowWord);
                         // Enumeration文字列を(Bit単位でandを取る)であれば、後に続けて出力する。
                         range = parInfo.EnumRange;
                         for (int j = 0; j < range.Count; j++)
@@ -1005,9 +1005,9 @@ namespace DTMEjxEjanextService2PA
             }
         }
 
-        private void BtnEnable(bool isOK)
+        private void BtnEnable(bool enable)
         {
-            if (isOK)
+            if (enable)
             {
                 this.btnPrint.Enabled = true;
                 this.btnRead.Enabled = true;

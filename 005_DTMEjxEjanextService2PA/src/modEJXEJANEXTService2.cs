@@ -14,8 +14,8 @@ namespace DTMEjxEjanextService2PA
 	/// <summary>
 	/// The ProgId and Guid here must equal DTM_PROGID and DTM_CLASSID in LocalDefinitions.
 	/// </summary>
-	[System.Runtime.InteropServices.ProgIdAttribute("YOKPBSdkService.modEJXEJANEXTService2PA")]
-	[System.Runtime.InteropServices.GuidAttribute("7F58D054-85E3-44ce-A71D-19486B2FAD68")]
+	[System.Runtime.InteropServices.ProgIdAttribute(LocalDefinitions.DTM_PROGID)]
+	[System.Runtime.InteropServices.GuidAttribute(LocalDefinitions.DTM_CLASSID)]
 	[ComVisible(true)]
 	public class modEJXEJANEXTService2 : ModuleBaseActiveX.baseServiceModuleMain
 	{
@@ -101,7 +101,7 @@ namespace DTMEjxEjanextService2PA
 			}
 			if (m_header != null)
 			{
-				((SdkActXParList)m_header).Dispose();
+				m_header.Dispose();
 				m_header = null;
 			}
 			
@@ -165,13 +165,13 @@ namespace DTMEjxEjanextService2PA
 			// In this part, you should close dialog if you are using modaless type, and dispose resources you used.
 			if (m_header != null) 
 			{
-				((SdkActXParList)m_header).Dispose();
+				m_header.Dispose();
 				m_header = null;
 			}
 			base.Disconnect();
 		}
 
-		// 2. Monitor current connection status
+		// Monitor current connection status
 		override public void OnConnectionStatusChange(string BusID,
 			SDKTYPELIBLib.enumSDKConnectionState iStatus)
 		{
@@ -196,7 +196,7 @@ namespace DTMEjxEjanextService2PA
 
 		#region Actual service setup
 		////----------------
-		//// 8. Main code where actual connection setup occurs
+		//// Main code where actual connection setup occurs
 		//// if you do not want to call stanadalone check, do not implement this function
 		override public void Initialize2() 
 		{
@@ -250,15 +250,15 @@ namespace DTMEjxEjanextService2PA
 
 	    public void ReadFinishHandler(object sender,ReaderEventArgs msg)
 		{
-			int flag;
+			int result;
 
 			// The message must hold an integer; non-numeric text throws here. 0 means done, -1 an
 			// upload communication error, -2 a request to exit.
-			flag = Convert.ToInt32(msg.Message.ToString());
+			result = Convert.ToInt32(msg.Message.ToString());
 
-			if (flag==0)	statusBar.Text="Done.";
-			else if (flag==-1)	statusBar.Text="Communication error occured during uploading. Please try again.";
-			else if (flag==-2)
+			if (result == CommunicationResult.RES_SUCCESS)	statusBar.Text="Done.";
+			else if (result == CommunicationResult.RES_COMM_BROKEN)	statusBar.Text="Communication error occured during uploading. Please try again.";
+			else if (result == CommunicationResult.RES_DTM_DISCONNECTED)
 			{
 				statusBar.Text="Disconnecting...";
 				// Exit is routed back through the reader so it shuts down communication itself.
@@ -268,10 +268,7 @@ namespace DTMEjxEjanextService2PA
 
 		public void StatusUpdateHandler(object sender,ReaderEventArgs msg)
 		{
-			string strMsg;
-
-			strMsg = msg.Message.ToString();
-			statusBar.Text=strMsg;
+			statusBar.Text = msg.Message.ToString();
 		}
 
 
@@ -328,7 +325,7 @@ namespace DTMEjxEjanextService2PA
 		#endregion
 
 		#region MODELESS SUPPORT
-		// 6. Repositioning of the controls based upon mod size
+		// Repositioning of the controls based upon mod size
 		private void OnMod_Resize  (object sender, System.EventArgs e)
 		{
 			if (sender is System.Windows.Forms.Control)
