@@ -50,7 +50,7 @@ namespace DTMSignalCharacterization
         private ModuleControls.SCButton ctrlButton1;
         private ModuleControls.SCButton ctrlButton2;
         private BelneDor.CXMLReader m_xrdr;
-        private int rcvAc = 0;
+        private int actualNumberUpdateCount = 0;
         private int numBeforeSended = 0;
         private int nWrite_Protect = 0;
         public Bitmap imgEdit;
@@ -84,8 +84,8 @@ namespace DTMSignalCharacterization
 
         private string m_strWriteMenu = "";
 
-        private int dwnldcnt = 0;
-        private int magicflag = 0;
+        private int downloadEndCount = 0;
+        private int downloadEndArmed = 0;
         private bool isDownloading = false;
         private bool isDownloadingSequenceNow = false;
         private bool isAutoModeInitial = false;
@@ -627,7 +627,7 @@ namespace DTMSignalCharacterization
             if (entry < 0 || entry > ENTRY_NUM)
                 return;
             Point[] arrayOfPoints = null;
-            int debug = 0;
+            int pointIndex = 0;
 
             try
             {
@@ -666,17 +666,17 @@ namespace DTMSignalCharacterization
                     {
                         if (isFirst)
                         {
-                            arrayOfPoints.SetValue(new Point(0, devY), debug++);
+                            arrayOfPoints.SetValue(new Point(X_START, devY), pointIndex++);
                             isFirst = false;
                         }
-                        arrayOfPoints.SetValue(new Point(devX, devY), debug++);
+                        arrayOfPoints.SetValue(new Point(devX, devY), pointIndex++);
                     }
                     devX = devY = 0;
                 }
                 // Length - 2 is the slot just before the trailing point, taken as the last real
                 // row. Its Y is carried flat out to X = 100.
                 Point ep = arrayOfPoints[arrayOfPoints.Length - 2];
-                arrayOfPoints.SetValue(new Point(100, ep.Y), debug++);
+                arrayOfPoints.SetValue(new Point(X_END, ep.Y), pointIndex++);
                 graphControl.ClearAll();
                 graphControl.AddPoints(arrayOfPoints);
                 graphControl.Invalidate();
@@ -697,8 +697,8 @@ namespace DTMSignalCharacterization
         {
             int cnt_x = 0;
             int cnt_y = 0;
-            int int4LoopToDrawGraph = int.Parse(ctrlGraph2.Text);
-            for (int i = 0; i < int4LoopToDrawGraph; i++)
+            int entryCount = int.Parse(ctrlGraph2.Text);
+            for (int i = 0; i < entryCount; i++)
             {
                 if (ctrlTextX[i].Text != "" && 0 <= float.Parse(ctrlTextX[i].Text) && float.Parse(ctrlTextX[i].Text) <= 100)
                 {
@@ -739,22 +739,22 @@ namespace DTMSignalCharacterization
                             // from index 21 on is the row number. That number must match the
                             // suffix of the ctrlTextX/ctrlTextY and pictureBoxX/pictureBoxY names
                             // built in InitializeControlsForXY.
-                            string tmpxyrs = ae.NameID.Substring(19,1);//X or Y
-                            string tmpoffset = ae.NameID.Substring(21);
+                            string axis = ae.NameID.Substring(19,1);//X or Y
+                            string rowNumber = ae.NameID.Substring(21);
 
                             for (int j = 0; j < 4; j++)
                             {
                                 foreach (Control child in tabPage[j].Controls)
                                 {
-                                    if (tmpxyrs.ToLower() == "x")
+                                    if (axis.ToLower() == "x")
                                     {
-                                        if (child.Name == "pictureBoxX" + tmpoffset)
+                                        if (child.Name == "pictureBoxX" + rowNumber)
                                         {
-                                            ae.StatusResID = (Control)child;
+                                            ae.StatusResID = child;
                                         }
-                                        if (child.Name == "ctrlTextX" + tmpoffset)
+                                        if (child.Name == "ctrlTextX" + rowNumber)
                                         {
-                                            ae.ValResID = (Control)child;
+                                            ae.ValResID = child;
                                             // An entry is added to the list only when its value
                                             // control is found. EnableXYPair(0..5), Enables and
                                             // setAllXY all assume the first six list entries are
@@ -763,15 +763,15 @@ namespace DTMSignalCharacterization
                                             m_ActXItemList.Add(ae);
                                         }
                                     }
-                                    else if (tmpxyrs.ToLower() == "y")
+                                    else if (axis.ToLower() == "y")
                                     {
-                                        if (child.Name == "pictureBoxY" + tmpoffset)
+                                        if (child.Name == "pictureBoxY" + rowNumber)
                                         {
-                                            ae.StatusResID = (Control)child;
+                                            ae.StatusResID = child;
                                         }
-                                        if (child.Name == "ctrlTextY" + tmpoffset)
+                                        if (child.Name == "ctrlTextY" + rowNumber)
                                         {
-                                            ae.ValResID = (Control)child;
+                                            ae.ValResID = child;
                                             m_ActXItemList.Add(ae);
                                         }
                                     }
@@ -784,11 +784,11 @@ namespace DTMSignalCharacterization
                             {
                                 if (child.Name == "pictureBox" + (i + 1))
                                 {
-                                    ae.StatusResID = (Control)child;
+                                    ae.StatusResID = child;
                                 }
                                 if (child.Name == "ctrlGraph" + (i + 1))
                                 {
-                                    ae.ValResID = (Control)child;
+                                    ae.ValResID = child;
                                     m_ActXItemList.Add(ae);
                                 }
                             }
@@ -914,7 +914,7 @@ namespace DTMSignalCharacterization
                 {
                     BelneDor.ParInfo parInfo = (BelneDor.ParInfo)varNewValue;
                     int nStatus6 = System.Convert.ToInt32(parInfo.Value.ToString());
-                    BelneDor.ParInfo sc_enable_parinfo = ((BelneDor.ParList)this.m_ParCollection).GetItemByID("sc_enable");
+                    BelneDor.ParInfo sc_enable_parinfo = this.m_ParCollection.GetItemByID("sc_enable");
                     int sc_enable_value = System.Convert.ToInt32(sc_enable_parinfo.Value.ToString());
                     // The warning label is shown only when bit 0x08 of status 6 is set and
                     // sc_enable reads 1.
@@ -974,8 +974,7 @@ namespace DTMSignalCharacterization
                             if (nameID == "sc_enable")
                             {
                                 //enum based.
-                                BelneDor.EnumRange enumRangeList = new BelneDor.EnumRange();
-                                enumRangeList = par_info.EnumRange;
+                                BelneDor.EnumRange enumRangeList = par_info.EnumRange;
                                 ComboBox cmb = (ComboBox)ae.ValResID;
                                 if (cmb.Items.Count == 0)
                                 {
@@ -995,18 +994,18 @@ namespace DTMSignalCharacterization
                             }
                             else if (nameID == "trans1_tab_actual_number")
                             {
-                                BelneDor.ParInfo par_info4Num = ((BelneDor.ParList)m_ParCollection).GetItemByID("trans1_tab_actual_number");
+                                BelneDor.ParInfo par_info4Num = m_ParCollection.GetItemByID("trans1_tab_actual_number");
                                 // The first label update is skipped. The rows are enabled once,
                                 // from the second nonzero count on, and isfirst blocks any repeat.
-                                ++rcvAc;
-                                if (par_info4Num.Value.ToString() != "0" && isfirst && rcvAc > 1)
+                                ++actualNumberUpdateCount;
+                                if (par_info4Num.Value.ToString() != "0" && isfirst && actualNumberUpdateCount > 1)
                                 {
                                     EnableXYPairForLoop(int.Parse(par_info4Num.Value.ToString()));
                                     isfirst = false;
                                 }
                                 ae.ValResID.Text = par_info.Value.ToString();
                                 this.ctrlGraph2.Text = par_info.Value.ToString();
-                                BelneDor.ParInfo par_info_num = ((BelneDor.ParList)m_ParCollection).GetItemByID("trans1_tab_entry");
+                                BelneDor.ParInfo par_info_num = m_ParCollection.GetItemByID("trans1_tab_entry");
                                 // The entry-number parameter mirrors the actual count and is
                                 // marked valid, so its icon does not stay red after a read.
                                 par_info_num.Status &= (~BelneDor.TStatusType.PS_INVALID);
@@ -1044,17 +1043,17 @@ namespace DTMSignalCharacterization
                                     this.ctrlButton1.Enabled == false &&
                                     ((byte)par_info.Value) == 2)
                                 {
-                                    magicflag = 1;
+                                    downloadEndArmed = 1;
                                 }
 
                                 if (this.ctrlButton2.Enabled == false &&
                                     this.ctrlButton1.Enabled == false &&
-                                    magicflag == 1 && 
+                                    downloadEndArmed == 1 && 
                                     ((byte)par_info.Value) == 1)
                                 {
-                                    dwnldcnt += 1;
+                                    downloadEndCount += 1;
                                 }
-                                if(dwnldcnt == 2)
+                                if(downloadEndCount == 2)
                                 {
                                     for (int j = 0; j < ENTRY_NUM; j++)
                                     {
@@ -1063,8 +1062,8 @@ namespace DTMSignalCharacterization
                                         this.ctrlTextX[j].Enabled = false;
                                         this.ctrlTextY[j].Enabled = false;
                                     }
-                                    dwnldcnt = 0;
-                                    magicflag = 0;
+                                    downloadEndCount = 0;
+                                    downloadEndArmed = 0;
                                     lblAL60.Text = "Finish downloading. Push Refresh button.";
                                     ctrlButton2.Enabled = true;
                                 }
@@ -1099,12 +1098,12 @@ namespace DTMSignalCharacterization
         {
             int ret_num = 0;
 
-            float dummy;
+            float xValue;
             for (int i = 0; i < ENTRY_NUM; i++)
             {
-                if (float.TryParse(ctrlTextX[i].Text.ToString(), out dummy))
+                if (float.TryParse(ctrlTextX[i].Text, out xValue))
                 {
-                    if (dummy <= 1)
+                    if (xValue <= 1)
                     {
                         ret_num = i + 1;
                     }
@@ -1143,7 +1142,7 @@ namespace DTMSignalCharacterization
                     if (((BelneDor.ActXItemEntry)m_ActXItemList[j]).ValResID.Name == ctrl.Name)
                     {
                         ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
-                        parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
+                        parInfo = m_ParCollection.GetItemByID(ae.NameID);
                         if (ae != null && ae.StatusResID != null)
                         {
                             parInfo.Status |= BelneDor.TStatusType.PS_MODIFIED;
@@ -1400,7 +1399,7 @@ namespace DTMSignalCharacterization
                     if (((BelneDor.ActXItemEntry)m_ActXItemList[j]).ValResID.Name == ctrl.Name)
                     {
                         BelneDor.ActXItemEntry ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
-                        BelneDor.ParInfo parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
+                        BelneDor.ParInfo parInfo = m_ParCollection.GetItemByID(ae.NameID);
                         if ((parInfo.Status & BelneDor.TStatusType.PS_INVALID) != 0)
                         {
                             return;
@@ -1413,7 +1412,7 @@ namespace DTMSignalCharacterization
 
                         if (ae.ValResID is ComboBox && ctrlGraph1.SelectedItem != null)
                         {
-                            BelneDor.ParInfo par_Info = ((BelneDor.ParList)m_ParCollection).GetItemByID("sc_enable");
+                            BelneDor.ParInfo par_Info = m_ParCollection.GetItemByID("sc_enable");
                             long tmpLongVal = par_Info.EnumRange.GetValueByIndex(((ComboBox)ctrl).SelectedIndex);
                             m_ParCollection.WriteParamByID(this.m_strWriteMenu, "sc_enable", tmpLongVal);
                         }
@@ -1427,7 +1426,7 @@ namespace DTMSignalCharacterization
                         {
                             ae.ValResID.Text = "";
                             parInfo.Type = BelneDor.TValueType.VALTYPE_STRING;
-                            parInfo.Value = ae.ValResID.Text.ToString();
+                            parInfo.Value = ae.ValResID.Text;
                             parInfo.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                             BitmapChange(parInfo.Status, ae);
                         }
@@ -1461,7 +1460,7 @@ namespace DTMSignalCharacterization
                 BelneDor.ActXItemEntry ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
                 if (ae.ValResID.Name == ctrl.Name)
                 {
-                    BelneDor.ParInfo par_info = ((BelneDor.ParList)m_ParCollection).GetItemByID("sc_enable");
+                    BelneDor.ParInfo par_info = m_ParCollection.GetItemByID("sc_enable");
                     ((ComboBox)ae.ValResID).SelectedIndex = par_info.EnumRange.GetIndexByValue(par_info.Value2Int64());
                     par_info.Status &= (~BelneDor.TStatusType.PS_MODIFIED);
                     par_info.Status &= (~BelneDor.TStatusType.PS_INVALID);
@@ -1479,7 +1478,7 @@ namespace DTMSignalCharacterization
             for (int i = 0; i < m_ActXItemList.Count; i++)
             {
                 BelneDor.ActXItemEntry ae = (BelneDor.ActXItemEntry)m_ActXItemList[i];
-                BelneDor.ParInfo parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
+                BelneDor.ParInfo parInfo = m_ParCollection.GetItemByID(ae.NameID);
                 // The exact comparison skips a parameter only when its status is READ_ERROR alone.
                 // Combined flags still pass.
                 if (ae.ValResID.Name == ctrl.Name &&
@@ -1595,7 +1594,7 @@ namespace DTMSignalCharacterization
                 BelneDor.ActXItemEntry ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
                 if (ae.ValResID == ctrl)
                 {
-                    BelneDor.ParInfo par_Info = ((BelneDor.ParList)m_ParCollection).GetItemByID("sc_enable");
+                    BelneDor.ParInfo par_Info = m_ParCollection.GetItemByID("sc_enable");
                     int selectedIndex = par_Info.EnumRange.GetIndexByValue(par_Info.Value2Int64());
                     if (((ComboBox)ctrl).SelectedIndex != selectedIndex)
                     {
@@ -1625,7 +1624,7 @@ namespace DTMSignalCharacterization
                 if (((BelneDor.ActXItemEntry)m_ActXItemList[j]).ValResID.Name == ctrl.Name)
                 {
                     ae = (BelneDor.ActXItemEntry)m_ActXItemList[j];
-                    parInfo = ((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID);
+                    parInfo = m_ParCollection.GetItemByID(ae.NameID);
                     break;
                 }
             }
@@ -1673,16 +1672,14 @@ namespace DTMSignalCharacterization
             // downloaded.
             foreach (BelneDor.ActXItemEntry ae in m_ActXItemList)
             {
-                if ((((BelneDor.ParList)m_ParCollection).GetItemByID(ae.NameID).Status & BelneDor.TStatusType.PS_INVALID) != 0)
+                if ((m_ParCollection.GetItemByID(ae.NameID).Status & BelneDor.TStatusType.PS_INVALID) != 0)
                 {
                     this.lblAL60.Text = "Entry is out of range.";
                     this.lblAL60.Visible = true;
                     return;
                 }
             }
-            int nErrObj;
-            nErrObj = isOK4Write();
-            switch (nErrObj)
+            switch (isOK4Write())
             {
                 case 0:
                     {
@@ -1721,11 +1718,11 @@ namespace DTMSignalCharacterization
             this.lblAL60.Text = "Now downloading...";
             // op code 1: start
             m_ParCollection.WriteParamByID(this.m_strWriteMenu, "trans1_tab_op_code", "1");
-            int int4LoopStart = int.Parse(this.ctrlGraph2.Text);
+            int entryCount = int.Parse(this.ctrlGraph2.Text);
             // Numbering counts only the rows sent, so blank rows don't leave gaps. With rows 1 and
             // 3 filled, the entries sent are 1 and 2.
             int dl_num = 1;
-            for (int i = 0; i < int4LoopStart; i++)
+            for (int i = 0; i < entryCount; i++)
             {
                 if(ctrlTextX[i].Text != "" && ctrlTextY[i].Text != "" &&
                     ctrlTextX[i].Text != "+∞"

@@ -31,13 +31,13 @@ namespace DTMSignalCharacterization
 		/// the table size.
 		/// </summary>
 		public ReadParameter(DrawGraph dg,
-							 SDKTYPELIBLib.ISDKManager m_SDKManager, 
-							 BelneDor.SdkActXParList m_ParCollection,
-							 int i)
+							 SDKTYPELIBLib.ISDKManager sdkManager, 
+							 BelneDor.SdkActXParList parCollection,
+							 int readPattern)
 		{
-			this.m_SDKManager = m_SDKManager;
-			this.m_ParCollection = m_ParCollection;
-			this.readPattern = i;
+			this.m_SDKManager = sdkManager;
+			this.m_ParCollection = parCollection;
+			this.readPattern = readPattern;
 			this.dg = dg;
 
 			m_SDKAsyncStatus = new AsyncStatus();
@@ -178,16 +178,16 @@ namespace DTMSignalCharacterization
 							if(dataInfo.Slot == slotNo 
 								&& dataInfo.Index == (DDM_INDEX + XYTABLE_TABLENUM_INDEX))
 							{
-								foreach (BelneDor.ParInfo m_parTmp in m_replyPacket)
+								foreach (BelneDor.ParInfo parInfo in m_replyPacket)
 								{
-									if(m_parTmp.NameID == "trans1_tab_actual_number")
+									if(parInfo.NameID == "trans1_tab_actual_number")
 									{
-										byte[] m_retVal = (byte[])dataInfo.ReplyData;
+										byte[] reply = (byte[])dataInfo.ReplyData;
 
 										// Only the first byte of the reply is used as the table
 										// size.
-										m_parTmp.Value = m_retVal[0];
-										dg.UpdateParamDisplay(m_parTmp.NameID, m_parTmp, 1);
+										parInfo.Value = reply[0];
+										dg.UpdateParamDisplay(parInfo.NameID, parInfo, (int)TAttributeType.attributeValue);
 									}
 								}
 							}
@@ -198,12 +198,10 @@ namespace DTMSignalCharacterization
 								// float at byte offset (i - 1) * 4, for example 0 for the first
 								// value and 120 for the 31st.
 								int i = 1;
-								foreach (BelneDor.ParInfo m_parTmp in m_replyPacket)
+								foreach (BelneDor.ParInfo parInfo in m_replyPacket)
 								{
-									string m_parName = "trans1_table_value_x_" + i.ToString();
-
-									m_parTmp.Value = DTMDataConverter.ByteArrayToFloat((byte[])dataInfo.ReplyData, (int)(0 + (i - 1) * 4));
-									dg.UpdateParamDisplay(m_parTmp.NameID, m_parTmp, 1);
+									parInfo.Value = DTMDataConverter.ByteArrayToFloat((byte[])dataInfo.ReplyData, (i - 1) * 4);
+									dg.UpdateParamDisplay(parInfo.NameID, parInfo, (int)TAttributeType.attributeValue);
 									i++;
 								}
 
@@ -212,12 +210,10 @@ namespace DTMSignalCharacterization
 								&& dataInfo.Index == (DDM_INDEX + XYTABLE_READ_Y_INDEX))
 							{
 								int i = 1;
-								foreach (BelneDor.ParInfo m_parTmp in m_replyPacket)
+								foreach (BelneDor.ParInfo parInfo in m_replyPacket)
 								{
-									string m_parName = "trans1_table_value_y_" + i.ToString();
-
-									m_parTmp.Value = DTMDataConverter.ByteArrayToFloat((byte[])dataInfo.ReplyData, (int)(0 + (i - 1) * 4));
-									dg.UpdateParamDisplay(m_parTmp.NameID, m_parTmp, 1);
+									parInfo.Value = DTMDataConverter.ByteArrayToFloat((byte[])dataInfo.ReplyData, (i - 1) * 4);
+									dg.UpdateParamDisplay(parInfo.NameID, parInfo, (int)TAttributeType.attributeValue);
 									i++;
 								}
 							}
