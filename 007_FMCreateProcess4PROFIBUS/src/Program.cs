@@ -8,8 +8,7 @@ namespace FMCreateProcess4PROFIBUS
 	{
 		static void Main( string[] args )
 		{
-			var me = Assembly.GetEntryAssembly();
-			var me_path = me.Location;
+			var me_path = Assembly.GetEntryAssembly().Location;
 			// The replace assumes this exe sits in a folder named Bootstrap; elsewhere the path is
 			// unchanged and this program starts itself.
 			me_path = me_path.Replace(System.IO.Path.Combine("Bootstrap", "FMCreateProcess4PROFIBUS.exe"),@"FMAddRegistryKey4PROFIBUS.exe");
