@@ -67,11 +67,11 @@ namespace ServiceCommonUtils
     {
         public int Index;			// Index number of send parameter (0~255)
         public string[] ParameterName;
-        public CommPair(int index, int num)
+        public CommPair(int index, int parameterCount)
         {
             Index = index;
-            // Slots start as null; num must be zero or more, or array creation throws.
-            ParameterName = new string[num];
+            // Slots start as null; parameterCount must be zero or more, or array creation throws.
+            ParameterName = new string[parameterCount];
         }
 
         /// <summary>
@@ -111,7 +111,6 @@ namespace ServiceCommonUtils
             // file and shows no message.
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string sFileName = dialog.FileName;
                 try
                 {
                     // Text is encoded as Shift_JIS, so characters that code page cannot represent
@@ -122,7 +121,7 @@ namespace ServiceCommonUtils
                 {
                     // Any write failure is reported to the user and swallowed, so the caller
                     // cannot tell whether saving succeeded.
-                    System.Windows.Forms.MessageBox.Show("Failed to save the file...：" + e.Message.ToString());
+                    System.Windows.Forms.MessageBox.Show("Failed to save the file...：" + e.Message);
                 }
             }
 
