@@ -100,14 +100,14 @@ namespace BelneDor
 		{
 			// The member ID is the text after the last dot, so "SENSOR1.100.LOW_CUT" gives
 			// "LOW_CUT".
-			int nFirstIndex = m_NameID.LastIndexOf(".");
+			int nLastIndex = m_NameID.LastIndexOf(".");
 
-			if(nFirstIndex < 0)
+			if(nLastIndex < 0)
 			{
 				return "";
 			}
 
-			return m_NameID.Substring(nFirstIndex+1);
+			return m_NameID.Substring(nLastIndex+1);
 		}
 
 		////////////////////////////////

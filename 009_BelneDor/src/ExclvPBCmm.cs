@@ -91,7 +91,7 @@ namespace BelneDor
 		/// </summary>
 		public void  PostReadAction()
 		{
-			int nText			= 0;
+			int totalLength			= 0;
 			int byteCounter		= 0;
 			
 			if(m_replyPacket == null) return;
@@ -100,7 +100,7 @@ namespace BelneDor
 			{
 				if(prm.ByteLength > 0)
 				{
-					nText += prm.ByteLength;
+					totalLength += prm.ByteLength;
 				}
 				else
 				{
@@ -108,12 +108,12 @@ namespace BelneDor
 				}
 			}
 
-			byte[] array = new byte[nText];
+			byte[] array = new byte[totalLength];
 			
 			// With no reply data, the parameters keep their old values and their status flags.
 			if(m_SDKPBProtocol.ReplyData != null)
 			{
-                Array.Copy((Array)m_SDKPBProtocol.ReplyData,0, array,0, nText);
+                Array.Copy((Array)m_SDKPBProtocol.ReplyData,0, array,0, totalLength);
 			
 				foreach (ParInfo prm in m_replyPacket) 
 				{ 
@@ -133,15 +133,13 @@ namespace BelneDor
 
 		public int GetErrorCode()
 		{
-			int iErrorCode=0; 
-
 			// Returns 0 for no error, for a single-element array, and for any array whose length
 			// is not 3.
 			if (m_SDKPBProtocol == null || m_SDKPBProtocol.ErrorCode == null) return 0; 
 			if (m_SDKPBProtocol.ErrorCode is Array)
 			{
-				int maxSize = ((Array)m_SDKPBProtocol.ErrorCode).GetUpperBound(0);
-				if (maxSize == 0) 
+				int upperBound = ((Array)m_SDKPBProtocol.ErrorCode).GetUpperBound(0);
+				if (upperBound == 0) 
 					return 0; 
 				else
 				{
@@ -152,8 +150,7 @@ namespace BelneDor
 						int b2	= Convert.ToInt32(((Array)m_SDKPBProtocol.ErrorCode).GetValue(2).ToString(),10); 
 						// Three elements are combined most significant first, for example {1, 2,
 						// 3} gives 0x010203, which is 66051.
-						iErrorCode = (b0<<16)+ (b1 <<8) + b2;
-						return iErrorCode;
+						return (b0<<16)+ (b1 <<8) + b2;
 					}
 				}
 			}
@@ -258,7 +255,7 @@ namespace BelneDor
 						pInfo.Value = (UInt32)((byteArray[byteCounter+2]<<16) + (byteArray[byteCounter+1]<<8) + byteArray[byteCounter]);
 						break;
 					case TValueType.VALTYPE_DATEANDTIME:
-						pInfo.Value = (UInt64)(((UInt64)byteArray[byteCounter+6]<<48) + ((UInt64)byteArray[byteCounter+5]<<40) + ((UInt64)byteArray[byteCounter+4]<<32)+ ((UInt64)byteArray[byteCounter+3]<<24) + ((UInt64)byteArray[byteCounter+2]<<16) + ((UInt64)byteArray[byteCounter+1]<<8) + byteArray[byteCounter]);
+						pInfo.Value = ((UInt64)byteArray[byteCounter+6]<<48) + ((UInt64)byteArray[byteCounter+5]<<40) + ((UInt64)byteArray[byteCounter+4]<<32)+ ((UInt64)byteArray[byteCounter+3]<<24) + ((UInt64)byteArray[byteCounter+2]<<16) + ((UInt64)byteArray[byteCounter+1]<<8) + byteArray[byteCounter];
 						break;
 					case TValueType.VALTYPE_UINT32:
 						// Integers are read most significant first, for example bytes 01 02 give
@@ -266,7 +263,7 @@ namespace BelneDor
 						pInfo.Value = (UInt32)((byteArray[byteCounter]<<24) + (byteArray[byteCounter+1]<<16) + (byteArray[byteCounter+2]<<8) + byteArray[byteCounter+3]);
 						break;
 					case TValueType.VALTYPE_INT32:
-						pInfo.Value = (int)((byteArray[byteCounter]<<24) + (byteArray[byteCounter+1]<<16) + (byteArray[byteCounter+2]<<8) + byteArray[byteCounter+3]);
+						pInfo.Value = (byteArray[byteCounter]<<24) + (byteArray[byteCounter+1]<<16) + (byteArray[byteCounter+2]<<8) + byteArray[byteCounter+3];
 						break;
 					case TValueType.VALTYPE_INT16:
 						pInfo.Value = (short)((byteArray[byteCounter]<<8) + byteArray[byteCounter+1]);
@@ -275,17 +272,16 @@ namespace BelneDor
 						pInfo.Value = (Int64)(((UInt64)byteArray[byteCounter]<<56) + ((UInt64)byteArray[byteCounter+1]<<48) + ((UInt64)byteArray[byteCounter+2]<<40) + ((UInt64)byteArray[byteCounter+3]<<32) + ((UInt64)byteArray[byteCounter+4]<<24) + ((UInt64)byteArray[byteCounter+5]<<16) + ((UInt64)byteArray[byteCounter+6]<<8) + byteArray[byteCounter+7]);
 						break;
 					case TValueType.VALTYPE_SINGLE:
-						pInfo.Value = (float)DTMDataConverter.ByteArrayToFloat(byteArray, byteCounter);
+						pInfo.Value = DTMDataConverter.ByteArrayToFloat(byteArray, byteCounter);
 						break;
 					case TValueType.VALTYPE_UINT16:
 						pInfo.Value = (UInt16)((byteArray[byteCounter]<<8) + byteArray[byteCounter+1]);
 						break;
 					case TValueType.VALTYPE_BYTE:
-						pInfo.Value = (byte)byteArray[byteCounter];
+						pInfo.Value = byteArray[byteCounter];
 						break;
 					case TValueType.VALTYPE_STRING:
 						string  strTemp = "";
-						string newChar = "";
 
 						// Reads up to ByteLength characters and stops at the first zero byte.
 						for(int i=0; i<pInfo.ByteLength; i++) 
@@ -296,8 +292,7 @@ namespace BelneDor
 							}
 							else
 							{
-								newChar = System.Text.Encoding.ASCII.GetString(byteArray, byteCounter+i  , 1);
-								strTemp += newChar;
+								strTemp += System.Text.Encoding.ASCII.GetString(byteArray, byteCounter+i  , 1);
 							}
 						}
 
@@ -324,13 +319,13 @@ namespace BelneDor
 					switch(pInfo.ByteLength)
 					{
 						case 1:
-							pInfo.Value = (byte)byteArray[byteCounter];
+							pInfo.Value = byteArray[byteCounter];
 							break;
 						case 2:
 							pInfo.Value = (UInt32)((byteArray[byteCounter+1]<<8) + byteArray[byteCounter]);
 							break;
 						case 3:
-							pInfo.Value = (int)((byteArray[byteCounter+2]<<16) + (byteArray[byteCounter+1]<<8) + byteArray[byteCounter]);
+							pInfo.Value = (byteArray[byteCounter+2]<<16) + (byteArray[byteCounter+1]<<8) + byteArray[byteCounter];
 							break;
 						case 4:
 							pInfo.Value = (UInt32)((byteArray[byteCounter+3]<<24) + (byteArray[byteCounter+2]<<16) + (byteArray[byteCounter+1] <<8) + byteArray[byteCounter]);

@@ -71,9 +71,9 @@ namespace BelneDor
 		/// <summary>
 		/// InitParamList must run first, or the read set is built from an empty list.
 		/// </summary>
-		public void StartReading(ISDKManager m_SDKManager)
+		public void StartReading(ISDKManager sdkManager)
 		{
-			SDKManager = m_SDKManager;
+			SDKManager = sdkManager;
 			InitParamSet(enumSDKAccessType.SDK_ACCESSTYPE_READ);
 		}
 	}

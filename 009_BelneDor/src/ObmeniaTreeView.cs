@@ -92,9 +92,7 @@ namespace BelneDor
 			if(nChildCount == 0) return;
 
 			// set m_current to the last one
-			int index = 0;
-			index = m_current.Nodes.Count - 1;
-			m_current = m_current.Nodes[index];
+			m_current = m_current.Nodes[m_current.Nodes.Count - 1];
 			
 		}
 

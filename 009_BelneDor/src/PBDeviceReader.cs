@@ -165,7 +165,7 @@ namespace BelneDor
             {
                 // OnReadMemFinished returns straight away when the comm module is already null, so
                 // the state stays busy in that case.
-                OnReadMemFinished((int)CommunicationResult.RES_DTM_DISCONNECTED);
+                OnReadMemFinished(CommunicationResult.RES_DTM_DISCONNECTED);
             }
         }
         /// <summary>
@@ -293,9 +293,8 @@ namespace BelneDor
             }
             catch(Exception)
             {
-                // -1 is RES_COMM_BROKEN, which both the read and the write path report as a broken
-                // connection.
-                return -1;
+                // Both the read and the write path report this as a broken connection.
+                return CommunicationResult.RES_COMM_BROKEN;
             }
 
             //update state of variables
@@ -334,16 +333,16 @@ namespace BelneDor
             // new read or write.
             m_nReaderState = ReaderState.STATE_IDLE;
 
-            string str = null;
+            string message = null;
 
             switch (errorType)
             {
-                case (int)CommunicationResult.RES_DTM_DISCONNECTED:
+                case CommunicationResult.RES_DTM_DISCONNECTED:
                     //read/write break caused by disconnection of DTM
                     ActionFinishEvent(this, new ReaderEventArgs(CommunicationResult.RES_DTM_DISCONNECTED));
                     break;
 
-                case (int)CommunicationResult.RES_COMM_BROKEN:
+                case CommunicationResult.RES_COMM_BROKEN:
                     //en error with communication (fault to create exclusive communication)
                     ActionFinishEvent(this, new ReaderEventArgs(CommunicationResult.RES_COMM_BROKEN));
                     break;
@@ -364,14 +363,14 @@ namespace BelneDor
                     //status code
                     int statusCode = (errorType & 0x0F00) >> 8;
                     
-                    str = PBRespMsg.GetErrorMsg(respCode, statusCode);
-                    if (str == null)
+                    message = PBRespMsg.GetErrorMsg(respCode, statusCode);
+                    if (message == null)
                     {
 			            // The raw code is printed as six hex digits when no message matches.
-			            str = String.Format("Transaction failed. Error {0:x6} is returned.", errorType);
+			            message = String.Format("Transaction failed. Error {0:x6} is returned.", errorType);
                     }
                     
-                    UpdateStatusEvent(this, new ReaderEventArgs(str));
+                    UpdateStatusEvent(this, new ReaderEventArgs(message));
 
                     ActionFinishEvent(this, new ReaderEventArgs(CommunicationResult.RES_OTHERS));//This can be used by the upper layer for messageBox purpose
 
@@ -410,7 +409,7 @@ namespace BelneDor
                 case TAsyncStatusEventArg.EVTNARG_ERRINFO:
                     UpdateStatusEvent(this, new ReaderEventArgs(msg.Message));
 
-                    OnReadMemFinished((int)CommunicationResult.RES_COMM_BROKEN);
+                    OnReadMemFinished(CommunicationResult.RES_COMM_BROKEN);
                     break;
 
                 case TAsyncStatusEventArg.EVNTARG_STATUS:
@@ -419,7 +418,7 @@ namespace BelneDor
                     // An Err status also ends the pass, even before the state has been checked.
                     if (curStatus == enumSDKAsyncStatus.enumSDKAsyncStatus_Err)
                     {
-                        OnReadMemFinished((int)CommunicationResult.RES_COMM_BROKEN);
+                        OnReadMemFinished(CommunicationResult.RES_COMM_BROKEN);
                         break;
                     }
                     switch (m_nReaderState)
@@ -440,7 +439,7 @@ namespace BelneDor
                                 bool bDone = ReadVarNext();
                                 if (bDone == true)
                                 {
-                                    OnReadMemFinished((int)CommunicationResult.RES_SUCCESS);
+                                    OnReadMemFinished(CommunicationResult.RES_SUCCESS);
                                 }
                             }
 
@@ -495,7 +494,7 @@ namespace BelneDor
                                 bool bDone = WriteVarNext();
                                 if (bDone == true)
                                 {
-                                    OnReadMemFinished((int)CommunicationResult.RES_SUCCESS);
+                                    OnReadMemFinished(CommunicationResult.RES_SUCCESS);
                                 }
                             }
 
@@ -521,7 +520,7 @@ namespace BelneDor
                                 if ( ret < 0 )
                                 {
                                     //Done!
-                                    OnReadMemFinished((int)CommunicationResult.RES_COMM_BROKEN);
+                                    OnReadMemFinished(CommunicationResult.RES_COMM_BROKEN);
                                     break;
                                 }
 

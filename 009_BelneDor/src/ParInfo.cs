@@ -298,23 +298,23 @@ namespace BelneDor
 		/// </summary>
 		public override String ToString()
 		{
-			String stringBuilder = "";
+			String text = "";
 
 			// The result takes the form "label:\t" followed by the value part. For example, label
 			// "Gain", value 5 and unit "dB" give "Gain:\t5\tdB".
-			stringBuilder = m_szLabel + ":\t";
+			text = m_szLabel + ":\t";
 
 			if( VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 			{
-				stringBuilder = stringBuilder + m_vValue + "\t";
-				stringBuilder = stringBuilder + m_szUnit;
+				text = text + m_vValue + "\t";
+				text = text + m_szUnit;
 			}
 			else if( VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 			{
 				// This branch needs a non-null enum range and a value that parses as Int64,
 				// otherwise it throws.
-				stringBuilder += m_vEnumRange.GetCaptionByValue(Value2Int64());
-				stringBuilder += m_szUnit;
+				text += m_vEnumRange.GetCaptionByValue(Value2Int64());
+				text += m_szUnit;
 			}
 			else if( VariableType == TVariableType.VARIABLETYPE_BITENUMERATION)
 			{
@@ -327,12 +327,12 @@ namespace BelneDor
 					// 6 with entries 2 and 4 lists both captions, each followed by a comma.
 					if( (lBit & lValue) > 0 )
 					{
-						stringBuilder += m_vEnumRange.GetCaptionByIndex(i) + ",";
+						text += m_vEnumRange.GetCaptionByIndex(i) + ",";
 					}
 				}
 			}
 
-			return stringBuilder;
+			return text;
 		}
 
 		/// <summary>
@@ -340,28 +340,28 @@ namespace BelneDor
 		/// </summary>
 		public String PrintToString()
 		{
-			String stringBuilder = "";
+			String text = "";
 
 
 			// A bit enumeration, or any other variable type, returns an empty string here.
 			if( VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 			{
-				stringBuilder = m_vValue.ToString();
+				text = m_vValue.ToString();
 			}
 			else if( VariableType == TVariableType.VARIABLETYPE_ENUMERATION)
 			{
 				// A value that is missing from the enum range is printed raw instead of throwing.
 				if(m_vEnumRange.ContainsValue(Value2Int64()))
 				{
-					stringBuilder = m_vEnumRange.GetCaptionByValue(Value2Int64());
+					text = m_vEnumRange.GetCaptionByValue(Value2Int64());
 				}
 				else
 				{
-					stringBuilder = Value.ToString();
+					text = Value.ToString();
 				}
 			}
 
-			return stringBuilder;
+			return text;
 		}
 
 		/// <summary>
@@ -474,7 +474,7 @@ namespace BelneDor
 			if (vValue == null) {return null;}
 
 			String strValue = "";
-			Object tmp;
+			Object converted;
 			int nBase = 10;
 
 			strValue = vValue.ToString();
@@ -499,53 +499,53 @@ namespace BelneDor
 			switch(m_wDataType)
 			{
 				case TValueType.VALTYPE_BYTE:
-					tmp = Convert.ToByte(strValue, nBase);
+					converted = Convert.ToByte(strValue, nBase);
 					break;
 				case TValueType.VALTYPE_INT16:
 					// The signed integer types parse decimal text only, so hex input throws
 					// FormatException.
-					tmp = Convert.ToInt16(vValue.ToString());
+					converted = Convert.ToInt16(vValue.ToString());
 					break;
 				case TValueType.VALTYPE_INT32:
-					tmp = Convert.ToInt32(vValue.ToString());
+					converted = Convert.ToInt32(vValue.ToString());
 					break;
 				case TValueType.VALTYPE_INT64:
-					tmp = Convert.ToInt64(vValue.ToString());
+					converted = Convert.ToInt64(vValue.ToString());
 					break;
 				case TValueType.VALTYPE_UINT16:
-					tmp = Convert.ToUInt16(strValue, nBase);
+					converted = Convert.ToUInt16(strValue, nBase);
 					break;
 				case TValueType.VALTYPE_UINT32:
-					tmp = Convert.ToUInt32(strValue, nBase);
+					converted = Convert.ToUInt32(strValue, nBase);
 					break;
 				case TValueType.VALTYPE_SINGLE:
-					tmp = Convert.ToSingle(vValue);
+					converted = Convert.ToSingle(vValue);
 					break;
 				case TValueType.VALTYPE_DOUBLE:
-					tmp = Convert.ToDouble(vValue);
+					converted = Convert.ToDouble(vValue);
 					break;
 				case TValueType.VALTYPE_STRING:
-					tmp = vValue.ToString();
+					converted = vValue.ToString();
 					break;
 				case TValueType.VALTYPE_PACKEDASCII:
-					tmp = vValue.ToString();
+					converted = vValue.ToString();
 					break;
 				case TValueType.VALTYPE_DATE:
-					tmp = Convert.ToUInt32(vValue.ToString());
+					converted = Convert.ToUInt32(vValue.ToString());
 					break;
 				case TValueType.VALTYPE_DATEANDTIME:
-					tmp = Convert.ToUInt64(vValue.ToString());
+					converted = Convert.ToUInt64(vValue.ToString());
 					break;
 				case TValueType.VALTYPE_OBJECT:
-					tmp = vValue;
+					converted = vValue;
 					break;
 				// An unknown data type gives null, and IsValidInput treats null as invalid.
 				default:
-					tmp = null;
+					converted = null;
 					break;
 			}
 
-			return tmp;
+			return converted;
 		}
 		
 		public Int64 Value2Int64()
