@@ -34,26 +34,26 @@ namespace ElteNex
 
             // Each state icon is copied into a new Bitmap before it is recoloured, so the image
             // loaded from resources is never changed in place.
-            System.Drawing.Image Image1 = lblNormalState.Image;
+            System.Drawing.Image sourceImage = lblNormalState.Image;
 
-            Bitmap bm = new Bitmap(Image1);
-            TrasparentImage(ref bm);
+            Bitmap bm = new Bitmap(sourceImage);
+            TransparentImage(ref bm);
 
-            lblNormalState.Image = ((System.Drawing.Image)(bm));
+            lblNormalState.Image = bm;
 
-            Image1 = lblWarningState.Image;
+            sourceImage = lblWarningState.Image;
 
-            bm  = new Bitmap(Image1);
-            TrasparentImage(ref bm);
+            bm  = new Bitmap(sourceImage);
+            TransparentImage(ref bm);
 
-            lblWarningState.Image = ((System.Drawing.Image)(bm));
+            lblWarningState.Image = bm;
 
-            Image1 = lblErrorState.Image;
+            sourceImage = lblErrorState.Image;
 
-            bm  = new Bitmap(Image1);
-            TrasparentImage(ref bm);
+            bm  = new Bitmap(sourceImage);
+            TransparentImage(ref bm);
 
-            lblErrorState.Image = ((System.Drawing.Image)(bm));
+            lblErrorState.Image = bm;
             
         }
 
@@ -218,7 +218,7 @@ namespace ElteNex
         /// Replaces every pure white pixel (255,255,255) with this control's BackColor, so the icon
         /// blends with the panel. Near-white pixels such as 254,255,255 are left as they are.
         /// </summary>
-        private void TrasparentImage(ref Bitmap bitmap)
+        private void TransparentImage(ref Bitmap bitmap)
         {
             // GetPixel and SetPixel are called once per pixel, for example 256 calls each on a
             // 16x16 icon. The cost grows with the image area.
@@ -343,7 +343,7 @@ namespace ElteNex
         /// <param name="bm">bitmap file</param>
         public void setImage(string status,Bitmap bm)
         {
-            Image Image1;
+            Image sourceImage;
             
             // Status names are matched exactly and are case sensitive. Any other string is
             // ignored.
@@ -351,35 +351,35 @@ namespace ElteNex
             {
                 case "Normal":
                     lblNormalState.Image?.Dispose();
-                    lblNormalState.Image = ((System.Drawing.Image)(bm));
-                    Image1 = lblNormalState.Image;
+                    lblNormalState.Image = bm;
+                    sourceImage = lblNormalState.Image;
 
                     // The passed bitmap is copied and the copy is tinted, so the caller's bm keeps
                     // its white pixels. The tinted copy shown before is disposed first.
-                    Bitmap bc = new Bitmap(Image1);
-                    TrasparentImage(ref bc);
+                    Bitmap bc = new Bitmap(sourceImage);
+                    TransparentImage(ref bc);
 
-                    lblNormalState.Image = ((System.Drawing.Image)(bc));
+                    lblNormalState.Image = bc;
                     break;
                 case "Warning":
                     lblWarningState.Image?.Dispose();
-                    lblWarningState.Image = ((System.Drawing.Image)(bm));
-                    Image1 = lblWarningState.Image;
+                    lblWarningState.Image = bm;
+                    sourceImage = lblWarningState.Image;
 
-                    bc = new Bitmap(Image1);
-                    TrasparentImage(ref bc);
+                    bc = new Bitmap(sourceImage);
+                    TransparentImage(ref bc);
 
-                    lblWarningState.Image = ((System.Drawing.Image)(bc));
+                    lblWarningState.Image = bc;
                     break;
                 case "Error":
                     lblErrorState.Image?.Dispose();
-                    lblErrorState.Image = ((System.Drawing.Image)(bm));
-                    Image1 = lblErrorState.Image;
+                    lblErrorState.Image = bm;
+                    sourceImage = lblErrorState.Image;
 
-                    bc = new Bitmap(Image1);
-                    TrasparentImage(ref bc);
+                    bc = new Bitmap(sourceImage);
+                    TransparentImage(ref bc);
 
-                    lblErrorState.Image = ((System.Drawing.Image)(bc));
+                    lblErrorState.Image = bc;
                     break;
             }
             

@@ -252,39 +252,39 @@ namespace ElteNex
 					// then the two warning frames.
 					if (isNE107)
 					{
-						System.Drawing.Bitmap ICon =
+						System.Drawing.Bitmap iconBitmap =
 							new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.NE107DevStatusNormal.ico"));
-						tvImageList.Images.Add(ICon);
-						ICon =
+						tvImageList.Images.Add(iconBitmap);
+						iconBitmap =
 							new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.NE107DevStatusBlink1.ico"));
-						tvImageList.Images.Add(ICon); 
-						ICon =
+						tvImageList.Images.Add(iconBitmap); 
+						iconBitmap =
 							new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.NE107DevStatusBlink2.ico"));
-						tvImageList.Images.Add(ICon);
-						ICon =
+						tvImageList.Images.Add(iconBitmap);
+						iconBitmap =
 							new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.NE107DevWarnBlink1.ico"));
-						tvImageList.Images.Add(ICon);
-						ICon =
+						tvImageList.Images.Add(iconBitmap);
+						iconBitmap =
 							new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.NE107DevWarnBlink2.ico"));
-						tvImageList.Images.Add(ICon);
+						tvImageList.Images.Add(iconBitmap);
 					}
 					else
 					{
-						System.Drawing.Icon XmlIcon =
+						System.Drawing.Icon icon =
 							new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.DevStatusNormal.ico"));
-						tvImageList.Images.Add(XmlIcon); 
-						XmlIcon =
+						tvImageList.Images.Add(icon); 
+						icon =
 							new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.DevStatusBlink1.ico"));
-						tvImageList.Images.Add(XmlIcon); 
-						XmlIcon =
+						tvImageList.Images.Add(icon); 
+						icon =
 							new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.DevStatusBlink2.ico"));
-						tvImageList.Images.Add(XmlIcon); 
-						XmlIcon =
+						tvImageList.Images.Add(icon); 
+						icon =
 							new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.DevWarnBlink1.ico"));
-						tvImageList.Images.Add(XmlIcon); 
-						XmlIcon =
+						tvImageList.Images.Add(icon); 
+						icon =
 							new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElteNex.Icon.DevWarnBlink2.ico"));
-						tvImageList.Images.Add(XmlIcon);
+						tvImageList.Images.Add(icon);
 					}
 					treStatus.ImageList = tvImageList;
 					// CopyTo needs m_tnCopy to have room for all root nodes. It is sized for
@@ -333,7 +333,7 @@ namespace ElteNex
 				if (pID.Category == TStatusCategory.STATUS_ERROR ||
 					pID.Category == TStatusCategory.STATUS_WARNING)
 				{
-					tn.Text = ((ParList)m_ParCollection).GetParamBitCaption(
+					tn.Text = m_ParCollection.GetParamBitCaption(
 						pID.ParNameID, pID.BitIndex);
 				}
 				return;
@@ -438,7 +438,7 @@ namespace ElteNex
 						// reflects only the current view.
 						if (pSubID.BitIndex < 0)	// error occurs
 						{
-							ParInfo pInfo = ((ParList)m_ParCollection).GetItemByID(pSubID.ParNameID);
+							ParInfo pInfo = m_ParCollection.GetItemByID(pSubID.ParNameID);
 							object pObj = pInfo.EnumRange.GetItemByValue(Math.Abs(pSubID.BitIndex));
 							if (pObj is EnumAlmCapHlpTuple)		
 							{
@@ -830,7 +830,7 @@ namespace ElteNex
 				if (node.Tag != null)
 				{
 					ActXItemID pID = (ActXItemID)node.Tag;
-					ParInfo pInfo = ((ParList)m_ParCollection).GetItemByID(pID.ParNameID);
+					ParInfo pInfo = m_ParCollection.GetItemByID(pID.ParNameID);
 					if (pInfo == null)
 					{
 						toolTip1.SetToolTip(treStatus, "");

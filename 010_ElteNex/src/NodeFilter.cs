@@ -81,7 +81,7 @@ namespace ElteNex
 			{
 				// Bit nodes in the Maintenance or Notification categories are always hidden. All
 				// other bit nodes follow ShowNormal.
-				if ((int)tag.Category == (int)BelneDor.TStatusCategory.INVALID_STATUS_WARNING || (int)tag.Category == (int)BelneDor.TStatusCategory.INVALID_STATUS_ERROR)
+				if (tag.Category == BelneDor.TStatusCategory.INVALID_STATUS_WARNING || tag.Category == BelneDor.TStatusCategory.INVALID_STATUS_ERROR)
 				{
 					retBool = false;
 				}

@@ -34,7 +34,7 @@ namespace ElteNex
 
         private int comingStatusCount=0;
 
-        private bool isOK=false;
+        private bool statusModelReceived=false;
 
         private bool isNE107=false;
 
@@ -71,21 +71,21 @@ namespace ElteNex
         {
             ParInfo parInfo = new ParInfo();
 
-            // Only item 1 carries the status-model parameter; an empty label means no model is
+            // Only value reports carry the status-model parameter; an empty label means no model is
             // reported yet, so nothing is set up. Once a model has been seen, later reports are
             // ignored.
-            if (observeItem == 1)
+            if (observeItem == (int)TAttributeType.attributeValue)
             {
 
                         parInfo = (ParInfo)varNewValue;
 
-                        if (parInfo.Label == "" || isOK)
+                        if (parInfo.Label == "" || statusModelReceived)
                         {
                             return;
                         }
                         else
                         {
-                            isOK = true;
+                            statusModelReceived = true;
 
                             // Any non-zero value selects the NE107 layout files and icons; zero
                             // selects the plain DeviceStatus files.
@@ -93,8 +93,8 @@ namespace ElteNex
                         }
 
             }
-            // The setup runs once, on the report that first sets isOK.
-            if (isOK && observeItem == 1)
+            // The setup runs once, on the report that first sets statusModelReceived.
+            if (statusModelReceived && observeItem == (int)TAttributeType.attributeValue)
             {
                 Debug.Listeners.Add(new TextWriterTraceListener(Console.Out));
 
@@ -118,22 +118,22 @@ namespace ElteNex
                 reader.Open((string)xmlPathList[0]);
                 reader.Read();
 
-                SdkActXParList parList = (SdkActXParList)reader.GetParList();
+                SdkActXParList parList = reader.GetParList();
 
                 // Areas are matched by name; other names are skipped, and a view whose area is
                 // absent is not initialized.
-                ObmeniaArea arealist = (ObmeniaArea)reader.GetObmeniaListNext();
-                while (arealist != null)
+                ObmeniaArea area = reader.GetObmeniaListNext();
+                while (area != null)
                 {
-                    if (arealist.Name == "parameter_list")
+                    if (area.Name == "parameter_list")
                     {
-                        ctlParameterView1.Initialize(pSDKManager, parList, arealist, reader.GetLabelList(), isNE107);
+                        ctlParameterView1.Initialize(pSDKManager, parList, area, reader.GetLabelList(), isNE107);
                     }
-                    if (arealist.Name == "tree_view")
+                    if (area.Name == "tree_view")
                     {
-                        deviceStatus1.Initialize(pSDKManager, parList, arealist, reader.GetLabelList(), isNE107);
+                        deviceStatus1.Initialize(pSDKManager, parList, area, reader.GetLabelList(), isNE107);
                     }
-                    arealist = (ObmeniaArea)reader.GetObmeniaListNext();
+                    area = reader.GetObmeniaListNext();
                 }
 
                 modDeviceStatus1.modifyContentsPosition4NE107(isNE107);

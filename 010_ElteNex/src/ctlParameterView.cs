@@ -156,8 +156,7 @@ namespace ElteNex
 			// Scales the size down by the ratio to 96 DPI. Example: 9pt at 144 DPI becomes 9 / 1.5
 			// = 6pt. This would divide by zero if m_DpiX were still 0, which is the case before
 			// Initialize runs.
-			Font ff = new Font("Arial", f.Size / (m_DpiX / 96.0f));
-			return ff;
+			return new Font("Arial", f.Size / (m_DpiX / 96.0f));
 		}
 
 
@@ -257,7 +256,7 @@ namespace ElteNex
 						gpBx.Paint +=new PaintEventHandler(grpBox_Paint);
 
 						// display parvar items
-						foreach(BelneDor.ActXItemID itemListID in (ArrayList)part)
+						foreach(BelneDor.ActXItemID itemListID in part)
 						{
 							// An item counts as a status when its ID contains "status" (ordinal,
 							// case sensitive). Such items get a value box and a 32x32 icon box in
@@ -282,13 +281,13 @@ namespace ElteNex
 								// This sets the style on the view itself, not on the text box.
 								this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 								aText.BringToFront();
-								aText.MouseMove += new MouseEventHandler(status4Text_onMouseEnter);
+								aText.MouseMove += new MouseEventHandler(status4Text_onMouseMove);
 
 								PictureBox aPicture = new PictureBox();
 								aPicture.Location = new Point(185, posHeight4NE107);
 								aPicture.Name = "unit" + itemListID.ParNameID;
 								aPicture.Size = new Size(CONST_STATUS_HEIGHT_WIDTH, CONST_STATUS_HEIGHT_WIDTH);
-								aPicture.MouseMove += new MouseEventHandler(status_onMouseEnter);
+								aPicture.MouseMove += new MouseEventHandler(status_onMouseMove);
 
 								gpBx.Controls.Add(aLabel);
 								gpBx.Controls.Add(aText);
@@ -385,7 +384,7 @@ namespace ElteNex
 					gpBx.Paint +=new PaintEventHandler(grpBox_Paint);
 
 					// display parvar items
-					foreach(BelneDor.ActXItemID itemListID in (ArrayList)part)
+					foreach(BelneDor.ActXItemID itemListID in part)
 					{
 						Label aLabel = new Label();
 						aLabel.Name = "lbl" + itemListID.ParNameID;
@@ -632,14 +631,14 @@ namespace ElteNex
 			if(nCtrlIndex < 0) return;			// search fale...
 
 			// Not display will release
-			if(observeItem == 11 && aResource.LabelResID != null)
+			if(observeItem == (int)TAttributeType.attributeLabel && aResource.LabelResID != null)
 			{
 				aResource.LabelResID.Text = varInfo.Label + ":";
 			}
 
 
 			// Display parameter renew
-			if(observeItem == 1 || observeItem == 10)
+			if(observeItem == (int)TAttributeType.attributeValue || observeItem == (int)TAttributeType.attributeDisplayValue)
 			{
 				if(varInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{  
@@ -658,7 +657,7 @@ namespace ElteNex
 				}
 			}
 			// Units renewal
-			else if(observeItem == 3)
+			else if(observeItem == (int)TAttributeType.attributeUnit)
 			{
 				if(varInfo.VariableType == TVariableType.VARIABLETYPE_DEFAULT)
 				{
@@ -666,7 +665,7 @@ namespace ElteNex
 				}
 			}
 			// Visibility(?)
-			else if(observeItem == 5 && aResource != null)
+			else if(observeItem == (int)TAttributeType.attributeStatus && aResource != null)
 			{
 				aResource.LabelResID.Visible = varInfo.Validity;
 				aResource.ValResID.Visible = varInfo.Validity;
@@ -767,7 +766,7 @@ namespace ElteNex
 		}
 		#endregion
 
-		private void status_onMouseEnter(object sender, System.Windows.Forms.MouseEventArgs e){
+		private void status_onMouseMove(object sender, System.Windows.Forms.MouseEventArgs e){
 			PictureBox p = (PictureBox)sender;
 			// Looks up the tooltip by the control's current Y position. This only works while the
 			// position still falls in the same band as when storeStatusFromPosition saved the
@@ -778,11 +777,11 @@ namespace ElteNex
 			}
 			string msg = statusLists[index];
 
-			statusIndicatortltp.SetToolTip((PictureBox)sender, msg);
+			statusIndicatortltp.SetToolTip(p, msg);
 			statusIndicatortltp.Active = true;
 		}
 
-		private void status4Text_onMouseEnter(object sender, System.Windows.Forms.MouseEventArgs e){
+		private void status4Text_onMouseMove(object sender, System.Windows.Forms.MouseEventArgs e){
 			TextBox t = (TextBox)sender;
 			int index = searchIndex4StatusLists(t.Location);
 			if(index < 0){
@@ -790,7 +789,7 @@ namespace ElteNex
 			}
 			string msg = statusLists[index];
 
-			statusIndicatortltp.SetToolTip((TextBox)sender, msg);
+			statusIndicatortltp.SetToolTip(t, msg);
 			statusIndicatortltp.Active = true;
 		}
 
